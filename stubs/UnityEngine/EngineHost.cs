@@ -247,6 +247,7 @@ namespace UnityEngine
 
 		internal static void ComponentAdded(Component component)
 		{
+			InitSerialized(component, 0);
 			Refresh(component as MonoBehaviour);
 		}
 
@@ -668,6 +669,7 @@ namespace UnityEngine
 				if (pair.Key is Component source && !(source is Transform))
 				{
 					CopyFields(source, pair.Value, map);
+					InitSerialized(pair.Value, 0);
 				}
 			}
 			rootCopy.name = root.name + "(Clone)";
@@ -763,6 +765,28 @@ namespace UnityEngine
 					{
 						field.SetValue(target, CloneValue(field.GetValue(source), map));
 					}
+				}
+			}
+		}
+
+		/// <summary>Like the engine's serializer, leaves no serialized string, list, array or [Serializable] class null.</summary>
+		private static void InitSerialized(object target, int depth)
+		{
+			for (Type type = target.GetType(); type != null && type != typeof(Object) && depth < 7; type = type.BaseType)
+			{
+				foreach (FieldInfo field in type.GetFields(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+				{
+					Type fieldType = field.FieldType;
+					if (!IsSerialized(field) || field.GetValue(target) != null || fieldType.IsValueType || typeof(Object).IsAssignableFrom(fieldType))
+					{
+						continue;
+					}
+					object value = fieldType == typeof(string) ? string.Empty
+						: fieldType.IsArray ? Array.CreateInstance(fieldType.GetElementType(), 0)
+						: fieldType.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+							? Activator.CreateInstance(fieldType, true) : RuntimeHelpers.GetUninitializedObject(fieldType);
+					InitSerialized(value, depth + 1);
+					field.SetValue(target, value);
 				}
 			}
 		}
