@@ -1,5 +1,7 @@
 using UnityEngine;
 
+public delegate void OnAudioSettingsChangedEventHandler();
+
 //used to hold data about diplayable audiotypes
 [System.Serializable]
 public class AudioTypeData 

@@ -5,6 +5,7 @@ public class DecorationGenerator : MonoBehaviour {
 	public List<GameObject> Decorations;
 
 	void Start () {
+		GenerateDecorations();
 	}
 
 	/// <summary>

@@ -1,6 +1,11 @@
 using UnityEngine;
 using System.Collections;
 
+public delegate void DamageEventHandler(Destructable source, int amount);
+public delegate void HealEventHandler(Destructable source, int amount);
+public delegate void DestructionEventHandler(Destructable source);
+public delegate void DestroyEventHandler(Destructable source);
+
 public class Destructable : MonoBehaviour 
 {
 	public event DestructionEventHandler OnDestruction;
@@ -101,7 +106,7 @@ public class Destructable : MonoBehaviour
 			// The damage sound plays only when something listens to OnDamage.
 			if (OnDamage != null)
 			{
-				OnDamage(this, originalHP-newHPValue); //give event the amount of hp changed as a positive value
+				OnDamage(this, originalHP-HP); //give event the amount of hp changed as a positive value
 				if (OnDamageSound != null)
 				{
 					//play desired sound
@@ -113,7 +118,7 @@ public class Destructable : MonoBehaviour
 		{
 			if (OnHeal != null)
 			{
-				OnHeal(this, newHPValue-originalHP); //give event the amount of hp changed as a positive value
+				OnHeal(this, HP-originalHP); //give event the amount of hp changed as a positive value
 			}
 		}
 

@@ -1,6 +1,8 @@
 using System;
 using UnityEngine;
 
+public delegate void OnEnvironmentElementFocused();
+
 [AddComponentMenu("Scripts/Enemy Controller/Enemy Specific Environment Handler")]
 public class EnemySpecificEnvironmentHandler : MonoBehaviour {
 	private event OnEnvironmentElementFocused _OnEnvironmentElementFocused;

@@ -1,6 +1,9 @@
 using UnityEngine;
 using System.Collections.Generic;
 
+public delegate void ResourcePickupEventHandler(ResourceOwner picker, ResourcePickup pickup);
+public delegate void ResourceLostEventHandler(ResourceOwner owner);
+
 /// <summary>
 /// Holds a resource haul for an object. It takes in pickups from other tags and scatters the haul
 /// as pickups when destroyed.

@@ -1,5 +1,7 @@
 using UnityEngine;
 
+public delegate void ResourcePickedUpEventHandler(ResourcePickup pickup);
+
 /// <summary>
 /// A world packet whose contents go to a matching-tag owner on contact.
 /// </summary>
