@@ -273,9 +273,11 @@ namespace UnityEngine
 
 		private static void RunDestroyQueue()
 		{
-			foreach (KeyValuePair<Object, float> entry in _DestroyQueue.ToArray())
+			// A Destroy asked for during an OnDestroy is done in the same pass.
+			List<KeyValuePair<Object, float>> due;
+			while ((due = _DestroyQueue.FindAll(entry => entry.Value <= Time.time + 0.00001f)).Count > 0)
 			{
-				if (entry.Value <= Time.time + 0.00001f)
+				foreach (KeyValuePair<Object, float> entry in due)
 				{
 					_DestroyQueue.Remove(entry);
 					DestroyNow(entry.Key);

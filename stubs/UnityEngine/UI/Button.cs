@@ -1,0 +1,16 @@
+// Stand-in for Unity's UI Button: nothing is drawn or pressed by a pointer; the host's part clicks a
+// button by calling onClick.Invoke().
+namespace UnityEngine.UI
+{
+    public class Button : MonoBehaviour
+    {
+        public class ButtonClickedEvent : UnityEngine.Events.UnityEvent { }
+
+        // Listeners added from code are not serialized, so a copy starts with none (as in Unity).
+        private ButtonClickedEvent _onClick = new ButtonClickedEvent();
+        [SerializeField] private bool _interactable = true;
+
+        public ButtonClickedEvent onClick { get { return _onClick; } set { _onClick = value; } }
+        public bool interactable { get { return _interactable; } set { _interactable = value; } }
+    }
+}

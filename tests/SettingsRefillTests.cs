@@ -1,0 +1,192 @@
+using System;
+using System.Linq;
+using Soomla.Store;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using static ResourceTypes;
+using Object = UnityEngine.Object;
+
+public class SettingsRefillTests : EngineTest
+{
+	static AudioOptions Source(string type, bool global)
+	{
+		AudioOptions o = Make(type, typeof(AudioOptions)).GetComponent<AudioOptions>();
+		o.AudioTypeName = type;
+		o.AffectedByGlobalVolume = global;
+		return o;
+	}
+
+	static GameObject Popup(string name)
+	{
+		GameObject p = EngineHost.Prefab(name);
+		PopupGUI gui = p.AddComponent<PopupGUI>();
+		gui.MessageText = p.AddComponent<Text>();
+		gui.ConfirmButton = EngineHost.Prefab("Ok").AddComponent<Button>();
+		gui.CancelButton = EngineHost.Prefab("Cancel").AddComponent<Button>();
+		gui.ConfirmButton.transform.SetParent(p.transform);
+		gui.CancelButton.transform.SetParent(p.transform);
+		return p;
+	}
+
+	// every refill test uses levels 1,0,2,0 (ResourceLoaderUtils caches them): capacities 1500+1000+2000+1000,
+	// so 100% costs 5500 * 10 = 55000 credits
+	static ResourceStorageOwnerAccount Storage(int blue, int credits)
+	{
+		StoreInventory.SetGoodUpgradeLevel("capacity_blue", 1);
+		StoreInventory.SetGoodUpgradeLevel("capacity_green", 2);
+		StoreInventory.GiveItem("currency_credit", credits);
+		ResourceStorageOwnerAccount acc = Make("Account", typeof(ResourceStorageOwnerAccount), typeof(GoogleAnalyticsV3)).GetComponent<ResourceStorageOwnerAccount>();
+		acc.SetResource(BLUE, blue);
+		return acc;
+	}
+
+	static PopupGUI[] Popups() => Object.FindObjectsOfType<PopupGUI>();
+
+	static int Credits() => StoreInventory.GetItemBalance("currency_credit");
+
+	[Fact]
+	public void ButtonClickPlaysItsSoundAtOwnVolume()
+	{
+		AudioOptions.InitializeAudioOptions();
+		AudioOptions.SetAudioVolume("Sound", 0.8f);
+		AudioOptions.SetAudioEnabled("Sound", false);
+		AudioClip clip = new AudioClip();
+		Button button = Make("Button", typeof(ButtonSoundPlayer)).GetComponent<Button>();
+		button.GetComponent<ButtonSoundPlayer>().ButtonSound = clip;
+		EngineHost.Step();
+		button.onClick.Invoke();
+		EngineHost.Step();
+		AudioSource a = GameObject.Find("soundObject").audio;
+		Assert.Same(clip, a.clip);
+		Assert.True(a.isPlaying);
+		Assert.Equal(0.25f, a.volume);
+		Assert.True(a.mute);
+		EngineHost.Run(1.9f);
+		Assert.NotNull(GameObject.Find("soundObject"));
+		EngineHost.Run(0.2f);
+		Assert.Null(GameObject.Find("soundObject"));
+		Assert.Empty(EngineHost.Errors);
+	}
+
+	[Theory]
+	[InlineData(null, 1f, true, "1|True")]
+	[InlineData("0.5|False", 0.5f, false, "0.5|False")]
+	[InlineData("x|TRUE", 1f, true, "x|TRUE")]
+	[InlineData("0.3", 1f, true, "1|True")]
+	public void InitializeReadsVolumeAndFlagOrWritesDefaults(string stored, float volume, bool enabled, string written)
+	{
+		if (stored != null)
+		{
+			CustomPlayerPrefs.SetEntry("MusicVolume", stored);
+			CustomPlayerPrefs.SetEntry("SoundVolume", stored);
+		}
+		AudioOptions.InitializeAudioOptions();
+		foreach (string name in new[] { "Music", "sound" })
+		{
+			Assert.Equal(volume, AudioOptions.GetAudioDataByName(name).Volume);
+			Assert.Equal(enabled, AudioOptions.GetAudioDataByName(name).IsEnabled);
+		}
+		Assert.Equal(written, CustomPlayerPrefs.GetString("MusicVolume", null));
+		Assert.Equal(written, CustomPlayerPrefs.GetString("SoundVolume", null));
+	}
+
+	[Fact]
+	public void SettingsReachEveryLiveSourceOfTheirType()
+	{
+		AudioOptions.InitializeAudioOptions();
+		AudioOptions music = Source("Music", true), sound = Source("Sound", false);
+		sound.audio.volume = 0.7f;
+		EngineHost.Step();
+		AudioOptions.SetAudioVolume("Music", 0.4f);
+		AudioOptions.SetAudioVolume("Sound", 0.1f);
+		AudioOptions.SetAudioEnabled("Sound", false);
+		AudioOptions.SetAudioEnabled("Voice", false);
+		Assert.Equal(0.4f, music.audio.volume);
+		Assert.False(music.audio.mute);
+		Assert.Equal(0.7f, sound.audio.volume);
+		Assert.True(sound.audio.mute);
+		Assert.Equal("0.4|True", PlayerPrefs.GetString("MusicVolume"));
+		// the next run reads them back
+		AudioOptions.InitializeAudioOptions();
+		Assert.Equal(0.1f, AudioOptions.GetAudioDataByName("Sound").Volume);
+		Assert.False(AudioOptions.GetAudioDataByName("Sound").IsEnabled);
+		// AudioManager: no clip, no sound; a played clip gets the Sound settings
+		GameObject target = new GameObject("Target");
+		AudioManager.PlaySoundOnTarget(null, target, null, false);
+		Assert.Null(target.GetComponent<AudioSource>());
+		AudioManager.PlaySoundOnTarget(null, target, new AudioClip(), true);
+		EngineHost.Step();
+		Assert.True(target.audio.isPlaying && target.audio.loop && target.audio.mute);
+		Assert.Empty(EngineHost.Errors);
+	}
+
+	[Fact]
+	public void PitchFollowsTimeScaleNotBelowHalf()
+	{
+		AudioOptions.InitializeAudioOptions();
+		AudioOptions fx = Source("Sound", false), still = Source("Sound", false);
+		fx.AffectedByTimeScale = true;
+		fx.audio.pitch = still.audio.pitch = 1.2f;
+		Time.timeScale = 0.8f;
+		EngineHost.Step();
+		Assert.Equal(0.96, fx.audio.pitch, 3);
+		Assert.Equal(1.2f, still.audio.pitch);
+		Time.timeScale = 0.2f;
+		EngineHost.Step();
+		Assert.Equal(0.6, fx.audio.pitch, 3);
+	}
+
+	[Fact]
+	public void ConfirmedRefillFillsEveryTypeAndCharges()
+	{
+		ResourceStorageOwnerAccount acc = Storage(300, 30000);
+		GameObject info = Popup("Info"), confirm = Popup("Confirm");
+		ResourceLoaderUtils.CalculateResourceLoad(info, confirm);
+		ResourceLoaderUtils.CalculateResourceLoad(info, confirm);
+		EngineHost.Step();
+		PopupGUI gui = Assert.Single(Popups());
+		// 54% (29700) is the highest below 30000; the 20% held (11000) is not charged
+		Assert.Equal("Fill the storage to 54% for 18700 credits? Your balance: 30000 credits.", gui.MessageText.text);
+		Assert.Equal(18700, ResourceLoaderUtils.GetCurrentCost());
+		gui.ConfirmButton.onClick.Invoke();
+		EngineHost.Step();
+		Assert.Equal(new[] { 810, 540, 1080, 540 }, Enum.GetValues<ResourceTypes>().Select(acc.GetResource));
+		Assert.Equal(11300, Credits());
+		Assert.Equal("Storage filled to 54% for 18700 credits.", Assert.Single(Popups()).MessageText.text);
+		Assert.Equal(0.54f, CustomPlayerPrefs.GetEntry<float>("ResourceFillAmount"));
+		Assert.Contains("event:Hangar/ResourceLoad", acc.GetComponent<GoogleAnalyticsV3>().Hits);
+		Assert.Empty(EngineHost.Errors);
+	}
+
+	[Theory]
+	[InlineData(1500, 99999, "The storage is already full.")]
+	// 21% costs 11550 in all, though only 550 more than the 20% held
+	[InlineData(300, 11550, "Not enough credits to fill the storage.")]
+	public void InfoPopupWhenFullOrTooPoor(int blue, int credits, string text)
+	{
+		Storage(blue, credits);
+		ResourceLoaderUtils.CalculateResourceLoad(Popup("Info"), Popup("Confirm"));
+		Assert.Equal(text, Assert.Single(Popups()).MessageText.text);
+		Assert.Equal(0, ResourceLoaderUtils.GetCurrentCost());
+		Assert.Equal(credits, Credits());
+	}
+
+	[Fact]
+	public void FullPriceBalanceOffersOneLessAndCancelKeepsAll()
+	{
+		GameObject info = Popup("Info"), confirm = Popup("Confirm");
+		ResourceLoaderUtils.CalculateResourceLoad(info, confirm);
+		Assert.Empty(Popups());
+		Assert.Equal(0, ResourceLoaderUtils.GetCurrentCost());
+		ResourceStorageOwnerAccount acc = Storage(0, 55000);
+		ResourceLoaderUtils.CalculateResourceLoad(info, confirm);
+		PopupGUI gui = Assert.Single(Popups());
+		Assert.Equal("Fill the storage to 99% for 54450 credits? Your balance: 55000 credits.", gui.MessageText.text);
+		gui.CancelButton.onClick.Invoke();
+		EngineHost.Step();
+		Assert.Empty(Popups());
+		Assert.Equal(55000, Credits());
+		Assert.Equal(0, acc.GetResource(RED));
+	}
+}
