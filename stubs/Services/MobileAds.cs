@@ -2,22 +2,19 @@
 // ad unit id succeeds at once; a load without one fails, reported a moment later from a thread-pool
 // thread, as the plugin's native callbacks arrive off the main thread. Show closes the ad at once.
 using System;
-using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
 using UnityEngine;
 
 namespace GoogleMobileAds.Api
 {
+    /// <summary>Nothing is requested from a network, so the request carries nothing.</summary>
     public class AdRequest
     {
-        public List<string> TestDevices { get; private set; }
-
         public class Builder
         {
-            private readonly List<string> _devices = new List<string>();
-            public Builder AddTestDevice(string deviceId) { _devices.Add(deviceId); return this; }
-            public AdRequest Build() { return new AdRequest { TestDevices = new List<string>(_devices) }; }
+            public Builder AddTestDevice(string deviceId) { return this; }
+            public AdRequest Build() { return new AdRequest(); }
         }
     }
 

@@ -95,11 +95,6 @@ namespace UnityEngine
 			EngineHost.StopCoroutines(this, methodName);
 		}
 
-		public void StopAllCoroutines()
-		{
-			EngineHost.StopCoroutines(this, null);
-		}
-
 		public void Invoke(string methodName, float time)
 		{
 			EngineHost.AddInvoke(this, methodName, time, -1f);

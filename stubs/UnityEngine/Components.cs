@@ -225,7 +225,6 @@ namespace UnityEngine
 		public string LastCrossFade { get; private set; }
 
 		public void SetTrigger(string name) { _Triggers.Add(name); }
-		public void ResetTrigger(string name) { _Triggers.Remove(name); }
 		public bool IsTriggerSet(string name) { return _Triggers.Contains(name); }
 		public void SetInteger(string name, int value) { _Integers[name] = value; }
 

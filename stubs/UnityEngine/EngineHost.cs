@@ -490,7 +490,7 @@ namespace UnityEngine
 
 		internal static void StopCoroutines(MonoBehaviour owner, string name)
 		{
-			foreach (CoroutineState state in _Coroutines.FindAll(s => s.Owner == owner && (name == null || s.Name == name)))
+			foreach (CoroutineState state in _Coroutines.FindAll(s => s.Owner == owner && s.Name == name))
 			{
 				Finish(state);
 			}

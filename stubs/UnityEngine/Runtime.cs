@@ -80,12 +80,6 @@ namespace UnityEngine
 			return int.TryParse(Get(key), NumberStyles.Integer, CultureInfo.InvariantCulture, out value) ? value : defaultValue;
 		}
 
-		public static float GetFloat(string key, float defaultValue = 0f)
-		{
-			float value;
-			return float.TryParse(Get(key), NumberStyles.Float, CultureInfo.InvariantCulture, out value) ? value : defaultValue;
-		}
-
 		public static string GetString(string key, string defaultValue = "")
 		{
 			return Get(key) ?? defaultValue;
@@ -94,7 +88,6 @@ namespace UnityEngine
 		public static void SetInt(string key, int value) { Values[key] = value.ToString(CultureInfo.InvariantCulture); }
 		public static void SetFloat(string key, float value) { Values[key] = value.ToString(CultureInfo.InvariantCulture); }
 		public static void SetString(string key, string value) { Values[key] = value; }
-		public static bool HasKey(string key) { return Values.ContainsKey(key); }
 
 		public static void DeleteAll()
 		{
@@ -136,7 +129,6 @@ namespace UnityEngine
 
 	public struct Touch
 	{
-		public int fingerId;
 		public Vector2 position;
 		public TouchPhase phase;
 	}

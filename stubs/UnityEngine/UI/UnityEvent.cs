@@ -10,8 +10,6 @@ namespace UnityEngine.Events
         private readonly List<UnityAction> _listeners = new List<UnityAction>();
 
         public void AddListener(UnityAction call) { if (call != null) _listeners.Add(call); }
-        public void RemoveListener(UnityAction call) { _listeners.Remove(call); }
-        public void RemoveAllListeners() { _listeners.Clear(); }
 
         /// <summary>Calls every listener; a listener added or removed meanwhile counts from the next call.</summary>
         public void Invoke()

@@ -8,9 +8,7 @@ namespace UnityEngine
         static int _seed = Environment.TickCount;
         static System.Random _rng = new System.Random(_seed);
 
-        public static int seed { get { return _seed; } set { InitState(value); } }
-
-        public static void InitState(int newSeed) { _seed = newSeed; _rng = new System.Random(newSeed); }
+        public static int seed { get { return _seed; } set { _seed = value; _rng = new System.Random(value); } }
 
         // A float in [0, 1], both ends included.
         public static float value => (float)(_rng.Next(0, (1 << 24) + 1) / (double)(1 << 24));
@@ -27,11 +25,6 @@ namespace UnityEngine
         public static Vector2 insideUnitCircle
         {
             get { Vector2 v; do v = new Vector2(Range(-1f, 1f), Range(-1f, 1f)); while (v.sqrMagnitude > 1f); return v; }
-        }
-
-        public static Vector3 onUnitSphere
-        {
-            get { Vector3 v; do v = insideUnitSphere; while (v.sqrMagnitude < 1e-4f); return v.normalized; }
         }
 
         // Uniformly distributed rotation (from three uniform numbers).
