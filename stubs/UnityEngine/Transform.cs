@@ -16,11 +16,6 @@ namespace UnityEngine
 		internal Transform _Parent;
 		internal readonly List<Transform> _Children = new List<Transform>();
 
-		private static Vector3 Scale(Vector3 a, Vector3 b)
-		{
-			return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
-		}
-
 		private static Vector3 Divide(Vector3 a, Vector3 b)
 		{
 			return new Vector3(b.x == 0 ? 0 : a.x / b.x, b.y == 0 ? 0 : a.y / b.y, b.z == 0 ? 0 : a.z / b.z);
@@ -32,7 +27,7 @@ namespace UnityEngine
 
 		public Vector3 lossyScale
 		{
-			get { return _Parent == null ? _LocalScale : Scale(_Parent.lossyScale, _LocalScale); }
+			get { return _Parent == null ? _LocalScale : Vector3.Scale(_Parent.lossyScale, _LocalScale); }
 		}
 
 		public Vector3 position
@@ -70,7 +65,7 @@ namespace UnityEngine
 
 		public Vector3 TransformPoint(Vector3 point)
 		{
-			return position + rotation * Scale(lossyScale, point);
+			return position + rotation * Vector3.Scale(lossyScale, point);
 		}
 
 		public Vector3 InverseTransformPoint(Vector3 point)
