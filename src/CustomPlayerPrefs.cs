@@ -5,8 +5,8 @@ using System.Text;
 using UnityEngine;
 
 /// <summary>
-/// The game's own settings, kept in memory and written by Save to "customprefs.txt" under
-/// Application.persistentDataPath: one "key TAB value" line per entry, with backslash, tab,
+/// The game's own settings, written to "customprefs.txt" under Application.persistentDataPath
+/// by Save and by every SetEntry at once: one "key TAB value" line per entry, with backslash, tab,
 /// newline and carriage return escaped. Loaded lazily on first use; Load replaces what is in memory.
 /// </summary>
 public static class CustomPlayerPrefs
@@ -41,16 +41,17 @@ public static class CustomPlayerPrefs
     public static void SetEntry(string key, string value)
     {
         Entries[key] = value;
+        Save();
     }
 
     public static void SetEntry(string key, int value)
     {
-        Entries[key] = value.ToString(CultureInfo.InvariantCulture);
+        SetEntry(key, value.ToString(CultureInfo.InvariantCulture));
     }
 
     public static void SetEntry(string key, float value)
     {
-        Entries[key] = value.ToString(CultureInfo.InvariantCulture);
+        SetEntry(key, value.ToString(CultureInfo.InvariantCulture));
     }
 
     public static void Save()

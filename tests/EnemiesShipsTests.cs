@@ -197,20 +197,27 @@ public class EnemiesShipsTests : EngineTest
 	public void HitboxMaterialsSwapAndRestore()
 	{
 		Material hitbox = new Material();
-		GameObject indicator = Make("Indicator", typeof(Renderer));
-		indicator.renderer.enabled = false;
 		GameObject prefab = EngineHost.Prefab("Ship");
+		GameObject indicator = EngineHost.Prefab("Indicator");
+		indicator.AddComponent<Renderer>().enabled = false;
+		indicator.transform.SetParent(prefab.transform);
 		prefab.AddComponent<Renderer>().sharedMaterials = new[] { new Material { color = Color.red }, new Material { color = Color.blue } };
 		ShipHitboxDisplay setup = prefab.AddComponent<ShipHitboxDisplay>();
 		setup.HitboxMaterial = hitbox;
 		setup.HitboxIndicator = indicator;
 		ShipHitboxDisplay display = ((GameObject)Object.Instantiate(prefab)).GetComponent<ShipHitboxDisplay>();
+		indicator = display.HitboxIndicator;
 		EngineHost.Step();
 		Assert.Equal(new[] { hitbox, hitbox }, display.renderer.sharedMaterials);
 		Assert.True(indicator.renderer.enabled);
 		display.enabled = false;
 		Assert.Equal(new[] { Color.red, Color.blue }, System.Array.ConvertAll(display.renderer.sharedMaterials, m => m.color));
 		Assert.False(indicator.renderer.enabled);
+		// destroying the ship disables the script while its renderer is still there
+		display.enabled = true;
+		Object.Destroy(display.gameObject);
+		EngineHost.Step();
+		Assert.True(display == null);
 		Assert.Empty(EngineHost.Errors);
 	}
 }

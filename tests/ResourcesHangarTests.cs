@@ -78,8 +78,17 @@ public class ResourcesHangarTests : EngineTest
 		owner.AddResource(new ResourcePacket(RED, 1000));
 		owner.AddResource(new ResourcePacket(BLUE, 5));
 		owner.AddResource(new ResourcePacket(GREEN, 0));
+		// drops appear where the main camera's ray through the apparent collider meets y = 0
+		GameObject apparent = new GameObject("Apparent");
+		apparent.transform.SetParent(owner.transform);
+		apparent.transform.position = new Vector3(0, 5, 0);
+		typeof(ResourceOwner).GetField("ApparentCollider", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+			.SetValue(owner, apparent.AddComponent<CameraAlignedCollider>());
+		Make("Camera", typeof(Camera)).tag = "MainCamera";
+		GameObject.Find("Camera").transform.position = new Vector3(10, 15, 0);
 		EngineHost.Step();
 		d.Damage(10);
+		Assert.All(UnityEngine.Object.FindObjectsOfType<ResourcePickup>(), p => Near(new Vector3(-5, 0, 0), p.transform.position));
 		EngineHost.Run(0.2f);
 		ResourcePickup[] drops = UnityEngine.Object.FindObjectsOfType<ResourcePickup>();
 		// Log10 rule: 1000 splits in 3, 5 stays whole, 0 drops nothing

@@ -153,9 +153,9 @@ public class ServicesJobsTests : EngineTest, IDisposable
 		ActiveGooglePlayButton button = PlayButton();
 		Image image = button.GetComponent<Image>();
 		Animator animator = button.GetComponentInChildren<Animator>();
-		CustomPlayerPrefs.SetEntry("k", "saved");
-		CustomPlayerPrefs.Save();
+		// the saved file differs from memory until the sign-in loads it
 		CustomPlayerPrefs.SetEntry("k", "unsaved");
+		System.IO.File.WriteAllText(System.IO.Path.Combine(Application.persistentDataPath, "customprefs.txt"), "k\tsaved\n");
 		EngineHost.Step();
 		Assert.Same(PlayGamesPlatform.Instance, Social.Active);
 		Assert.Equal(0, PlayGamesPlatform.AuthenticateCount);

@@ -107,8 +107,11 @@ public class SettingsRefillTests : EngineTest
 		Assert.Equal(0.7f, sound.audio.volume);
 		Assert.True(sound.audio.mute);
 		Assert.Equal("0.4|True", PlayerPrefs.GetString("MusicVolume"));
-		// the next run reads them back
+		// the next run, or a load after sign-in, reads them back
+		CustomPlayerPrefs.Load();
 		AudioOptions.InitializeAudioOptions();
+		Assert.Equal(0.4f, AudioOptions.GetAudioDataByName("Music").Volume);
+		Assert.True(AudioOptions.GetAudioDataByName("Music").IsEnabled);
 		Assert.Equal(0.1f, AudioOptions.GetAudioDataByName("Sound").Volume);
 		Assert.False(AudioOptions.GetAudioDataByName("Sound").IsEnabled);
 		// AudioManager: no clip, no sound; a played clip gets the Sound settings

@@ -300,48 +300,50 @@ namespace UnityEngine
 			{
 				if (obj is Component component)
 				{
-					DestroyComponent(component);
+					DestroyComponents(new List<Component> { component });
 				}
 				obj._Destroyed = true;
 				return;
 			}
-			foreach (Transform child in gameObject.transform._Children.ToArray())
+			List<Component> components = new List<Component>();
+			foreach (GameObject part in Tree(gameObject))
 			{
-				DestroyNow(child.gameObject);
+				components.AddRange(part._Components.FindAll(component => !(component is Transform)));
 			}
-			foreach (Component component in gameObject._Components.ToArray())
-			{
-				if (!(component is Transform))
-				{
-					DestroyComponent(component);
-				}
-			}
+			DestroyComponents(components);
 			gameObject.transform.SetParent(null, true);
-			gameObject.transform._Destroyed = true;
-			gameObject._Destroyed = true;
-			_Scene.Remove(gameObject);
+			foreach (GameObject part in Tree(gameObject))
+			{
+				part.transform._Destroyed = true;
+				part._Destroyed = true;
+				_Scene.Remove(part);
+			}
 		}
 
-		private static void DestroyComponent(Component component)
+		/// <summary>OnDisable to every live script, then OnDestroy, while all of them are still in place; then removes them.</summary>
+		private static void DestroyComponents(List<Component> components)
 		{
-			if (component._Destroyed)
+			components.RemoveAll(component => component._Destroyed);
+			foreach (Component component in components)
 			{
-				return;
-			}
-			if (component is MonoBehaviour behaviour)
-			{
-				if (behaviour._Live)
+				if (component is MonoBehaviour behaviour && behaviour._Live)
 				{
 					behaviour._Live = false;
 					CallMessage(behaviour, "OnDisable", null);
 				}
-				if (behaviour._Awoken)
+			}
+			foreach (Component component in components)
+			{
+				if (component is MonoBehaviour behaviour && behaviour._Awoken)
 				{
 					CallMessage(behaviour, "OnDestroy", null);
 				}
 			}
-			component._Destroyed = true;
-			component.gameObject._Components.Remove(component);
+			foreach (Component component in components)
+			{
+				component._Destroyed = true;
+				component.gameObject._Components.Remove(component);
+			}
 		}
 
 		#endregion
