@@ -7,11 +7,11 @@ public static class AudioManager
 {
     /// <summary>
     /// Plays the clip from the target's AudioSource, with an AudioOptions of type "Sound" on the
-    /// target so the sound settings apply. No clip or no target: nothing.
+    /// target so the sound settings apply. No clip: nothing.
     /// </summary>
     public static void PlaySoundOnTarget(GameObject source, GameObject target, AudioClip clip, bool loop)
     {
-        if (clip == null || target == null)
+        if (clip == null)
         {
             return;
         }

@@ -9,12 +9,12 @@ public class BasePrefabList<T> : MonoBehaviour where T : Component
     public List<T> Prefabs = new List<T>();
 
     /// <summary>
-    /// Null when nothing is registered at the path or the index is out of range.
+    /// Null when nothing is registered at the path or the index is past its end.
     /// </summary>
     public static T GetPrefab(int index, string path)
     {
         BasePrefabList<T> list = LoadList(path);
-        if (list == null || index < 0 || index >= list.Prefabs.Count)
+        if (list == null || index >= list.Prefabs.Count)
         {
             return null;
         }

@@ -5,8 +5,6 @@ using UnityEngine;
 /// </summary>
 [AddComponentMenu("Scripts/Job System/Currency Reward Job Extension")]
 public class CurrencyRewardJobExtension : BaseJobExtension {
-    public int CurrencyReward;
-
     #region Overrides
     protected override void OnInitializeJobExtension() {
     }

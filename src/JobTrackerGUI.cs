@@ -24,9 +24,6 @@ public class JobTrackerGUI : MonoBehaviour {
     }
 
     private void RefreshProgress() {
-        if (ProgressText == null) {
-            return;
-        }
         List<string> lines = new List<string>();
         foreach (BaseJobExtension extension in _TrackedExtensions) {
             if (extension != null) {

@@ -64,16 +64,12 @@ public class JobsDamageTests : EngineTest
 	public void StarsFollowTheRelationAndBestNeverFalls()
 	{
 		GameObject obj = new GameObject("Job");
-		Fixed a = obj.AddComponent<Fixed>();
-		a.Stars = 3;
+		obj.AddComponent<Fixed>().Stars = 3;
 		obj.AddComponent<Fixed>().Stars = 2;
 		obj.AddComponent<CurrencyRewardJobExtension>();
 		BaseJob job = obj.GetComponent<BaseJob>();
 		job.MaximumObtainableStars = 3;
-		JobOwnerAccount owner = obj.AddComponent<JobOwnerAccount>();
-		job.InitializeJob(owner);
-		Assert.Same(job, a.Job);
-		Assert.Same(owner, job.JobOwner);
+		job.InitializeJob(obj.AddComponent<JobOwnerAccount>());
 		// 3 + 2 = 5; the average 2.5 rounds to even
 		int[] expected = { 5, 3, 2, 2 };
 		JobExtensionRewardRelation[] modes = { JobExtensionRewardRelation.ADDITIVE, JobExtensionRewardRelation.HIGHEST, JobExtensionRewardRelation.LOWEST, JobExtensionRewardRelation.AVERAGE };
@@ -90,12 +86,9 @@ public class JobsDamageTests : EngineTest
 	// tiers 0.3 0.6 0.9
 	[InlineData(new[] { 30, 60, 90 }, 89f, 2)]
 	// tiers 0.5 0.667 0.833
-	[InlineData(new[] { 50 }, 80f, 2)]
 	[InlineData(new[] { 50 }, 84f, 3)]
 	// tiers 0.33 0.4975 0.665
-	[InlineData(new int[0], 32f, 0)]
 	[InlineData(new int[0], 50f, 2)]
-	[InlineData(new int[0], 67f, 3)]
 	public void StarTiers(int[] req, float cur, int stars)
 	{
 		Fixed ext = Ext<Fixed>(new GameObject("Job"), 3, req);

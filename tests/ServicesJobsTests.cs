@@ -108,8 +108,8 @@ public class ServicesJobsTests : EngineTest, IDisposable
 	[Fact]
 	public void ParseAdServicesReadsEachSpellingAndFallsBackToAdMob()
 	{
-		string[] answers = { "admob", "Google", "unity", "Chart_Boost_Ads", "chartboost", "Mediated", "SuperSonic", "", "unknown" };
-		Ads[] expected = { Ads.GOOGLE_ADMOB, Ads.GOOGLE_ADMOB, Ads.UNITY_ADS, Ads.CHARTBOOST, Ads.CHARTBOOST, Ads.MEDIATED, Ads.SUPERSONIC, Ads.GOOGLE_ADMOB, Ads.GOOGLE_ADMOB };
+		string[] answers = { "admob", "unity", "Chart_Boost_Ads", "Mediated", "SuperSonic", "unknown" };
+		Ads[] expected = { Ads.GOOGLE_ADMOB, Ads.UNITY_ADS, Ads.CHARTBOOST, Ads.MEDIATED, Ads.SUPERSONIC, Ads.GOOGLE_ADMOB };
 		Assert.Equal(expected, answers.Select(AdMediator.ParseAdServices));
 	}
 

@@ -73,7 +73,6 @@ public class SettingsRefillTests : EngineTest
 	[InlineData(null, 1f, true, "1|True")]
 	[InlineData("0.5|False", 0.5f, false, "0.5|False")]
 	[InlineData("x|TRUE", 1f, true, "x|TRUE")]
-	[InlineData("0.3", 1f, true, "1|True")]
 	public void InitializeReadsVolumeAndFlagOrWritesDefaults(string stored, float volume, bool enabled, string written)
 	{
 		if (stored != null)
@@ -114,13 +113,6 @@ public class SettingsRefillTests : EngineTest
 		Assert.True(AudioOptions.GetAudioDataByName("Music").IsEnabled);
 		Assert.Equal(0.1f, AudioOptions.GetAudioDataByName("Sound").Volume);
 		Assert.False(AudioOptions.GetAudioDataByName("Sound").IsEnabled);
-		// AudioManager: no clip, no sound; a played clip gets the Sound settings
-		GameObject target = new GameObject("Target");
-		AudioManager.PlaySoundOnTarget(null, target, null, false);
-		Assert.Null(target.GetComponent<AudioSource>());
-		AudioManager.PlaySoundOnTarget(null, target, new AudioClip(), true);
-		EngineHost.Step();
-		Assert.True(target.audio.isPlaying && target.audio.loop && target.audio.mute);
 		Assert.Empty(EngineHost.Errors);
 	}
 

@@ -11,16 +11,14 @@ using System.Threading.Tasks;
 
 namespace Stubs
 {
-    public sealed class AdMediatorServer : IDisposable
+    public sealed class AdMediatorServer
     {
-        private readonly object _lock = new object();
-        private readonly List<Dictionary<string, string>> _posts = new List<Dictionary<string, string>>();
-        private TcpListener _listener;
+        private readonly object _Lock = new object();
+        private readonly List<Dictionary<string, string>> _Posts = new List<Dictionary<string, string>>();
+        private TcpListener _Listener;
 
         /// <summary>The body of every answer (default "UNITY_ADS").</summary>
         public string ServiceName { get; set; } = "UNITY_ADS";
-        /// <summary>The status of every answer to a POST (default 200); another makes the caller's WWW fail.</summary>
-        public int StatusCode { get; set; } = 200;
         public int Port { get; private set; }
         /// <summary>The value for http_proxy, like "http://127.0.0.1:PORT".</summary>
         public string ProxyUrl { get { return "http://127.0.0.1:" + Port; } }
@@ -28,15 +26,15 @@ namespace Stubs
         /// <summary>A copy of the posts received so far, each its form fields plus "_path" (the request target).</summary>
         public List<Dictionary<string, string>> Posts
         {
-            get { lock (_lock) { return _posts.ConvertAll(p => new Dictionary<string, string>(p)); } }
+            get { lock (_Lock) { return _Posts.ConvertAll(p => new Dictionary<string, string>(p)); } }
         }
 
         public void Start()
         {
-            _listener = new TcpListener(IPAddress.Loopback, 0);
-            _listener.Start();
-            Port = ((IPEndPoint)_listener.LocalEndpoint).Port;
-            TcpListener listener = _listener;
+            _Listener = new TcpListener(IPAddress.Loopback, 0);
+            _Listener.Start();
+            Port = ((IPEndPoint)_Listener.LocalEndpoint).Port;
+            TcpListener listener = _Listener;
             Task.Run(async () =>
             {
                 while (true)
@@ -51,10 +49,8 @@ namespace Stubs
 
         public void Stop()
         {
-            if (_listener != null) { _listener.Stop(); _listener = null; }
+            if (_Listener != null) { _Listener.Stop(); _Listener = null; }
         }
-
-        public void Dispose() { Stop(); }
 
         private void Serve(TcpClient client)
         {
@@ -86,8 +82,8 @@ namespace Stubs
                     if (parts[0] != "POST") { Answer(stream, 405, "Method Not Allowed", ""); return; }
                     Dictionary<string, string> form = ParseForm(Encoding.UTF8.GetString(body, 0, read));
                     form["_path"] = parts.Length > 1 ? parts[1] : "";
-                    lock (_lock) _posts.Add(form);
-                    Answer(stream, StatusCode, StatusCode == 200 ? "OK" : "Error", ServiceName ?? "");
+                    lock (_Lock) _Posts.Add(form);
+                    Answer(stream, 200, "OK", ServiceName ?? "");
                 }
                 catch (IOException) { } // the caller went away
             }

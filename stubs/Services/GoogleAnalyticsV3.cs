@@ -36,20 +36,20 @@ public class GoogleAnalyticsV3 : MonoBehaviour
 
 public class EventHitBuilder
 {
-    private string _category, _action, _label;
+    private string _Category, _Action, _Label;
 
-    public EventHitBuilder SetEventCategory(string category) { _category = category; return this; }
-    public EventHitBuilder SetEventAction(string action) { _action = action; return this; }
-    public EventHitBuilder SetEventLabel(string label) { _label = label; return this; }
-    public string GetEventCategory() { return _category; }
-    public string GetEventAction() { return _action; }
-    public string GetEventLabel() { return _label; }
+    public EventHitBuilder SetEventCategory(string category) { _Category = category; return this; }
+    public EventHitBuilder SetEventAction(string action) { _Action = action; return this; }
+    public EventHitBuilder SetEventLabel(string label) { _Label = label; return this; }
+    public string GetEventCategory() { return _Category; }
+    public string GetEventAction() { return _Action; }
+    public string GetEventLabel() { return _Label; }
 }
 
 public class AppViewHitBuilder
 {
-    private string _screenName;
+    private string _ScreenName;
 
-    public AppViewHitBuilder SetScreenName(string screenName) { _screenName = screenName; return this; }
-    public string GetScreenName() { return _screenName; }
+    public AppViewHitBuilder SetScreenName(string screenName) { _ScreenName = screenName; return this; }
+    public string GetScreenName() { return _ScreenName; }
 }

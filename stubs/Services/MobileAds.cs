@@ -18,17 +18,9 @@ namespace GoogleMobileAds.Api
         }
     }
 
-    public class AdFailedToLoadEventArgs : EventArgs
-    {
-        public string Message { get; set; }
-    }
-
     public class InterstitialAd
     {
-        /// <summary>Wall-clock delay before a failed load is reported (thread pool).</summary>
-        public static int FailDelayMilliseconds = 50;
-
-        private volatile bool _loaded;
+        private volatile bool _Loaded;
 
         public event EventHandler<EventArgs> AdFailedToLoad;
         public event EventHandler<EventArgs> AdClosed;
@@ -36,31 +28,26 @@ namespace GoogleMobileAds.Api
         public InterstitialAd(string adUnitId) { AdUnitId = adUnitId; }
 
         public string AdUnitId { get; private set; }
-        // Records for tests.
-        public int LoadCount { get; private set; }
-        public int ShowCount { get; private set; }
 
         public void LoadAd(AdRequest request)
         {
-            LoadCount++;
-            if (!string.IsNullOrEmpty(AdUnitId)) { _loaded = true; return; }
+            if (!string.IsNullOrEmpty(AdUnitId)) { _Loaded = true; return; }
             Task.Run(() =>
             {
-                Thread.Sleep(FailDelayMilliseconds);
+                Thread.Sleep(50);
                 Debug.Log("[AdMob] load failed: no ad unit id");
                 EventHandler<EventArgs> handler = AdFailedToLoad;
-                if (handler != null) handler(this, new AdFailedToLoadEventArgs { Message = "No ad unit id" });
+                if (handler != null) handler(this, EventArgs.Empty);
             });
         }
 
-        public bool IsLoaded() { return _loaded; }
+        public bool IsLoaded() { return _Loaded; }
 
         /// <summary>Nothing is shown: a loaded ad closes at once (on the caller's thread) and is used up.</summary>
         public void Show()
         {
-            if (!_loaded) { Debug.Log("[AdMob] Show called before the ad loaded"); return; }
-            _loaded = false;
-            ShowCount++;
+            if (!_Loaded) { Debug.Log("[AdMob] Show called before the ad loaded"); return; }
+            _Loaded = false;
             EventHandler<EventArgs> handler = AdClosed;
             if (handler != null) handler(this, EventArgs.Empty);
         }

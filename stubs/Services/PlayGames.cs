@@ -12,13 +12,10 @@ namespace GooglePlayGames.BasicApi
 {
     public class PlayGamesClientConfiguration
     {
-        public bool SavedGamesEnabled { get; private set; }
-
         public class Builder
         {
-            private bool _savedGames;
-            public Builder EnableSavedGames() { _savedGames = true; return this; }
-            public PlayGamesClientConfiguration Build() { return new PlayGamesClientConfiguration { SavedGamesEnabled = _savedGames }; }
+            public Builder EnableSavedGames() { return this; }
+            public PlayGamesClientConfiguration Build() { return new PlayGamesClientConfiguration(); }
         }
     }
 }
@@ -29,7 +26,6 @@ namespace GooglePlayGames
     {
         private class Score : IScore
         {
-            public string leaderboardID { get; set; }
             public long value { get; set; }
             public string formattedValue { get { return value.ToString(); } }
             public string userID { get; set; }
@@ -38,13 +34,12 @@ namespace GooglePlayGames
 
         private class LocalPlayer : ILocalUser
         {
-            public string id { get { return LocalPlayerId; } }
             public bool authenticated { get; set; }
 
             public void Authenticate(Action<bool> callback)
             {
                 AuthenticateCount++;
-                if (HoldSignIn) { _pending.Add(callback); return; }
+                if (HoldSignIn) { _Pending.Add(callback); return; }
                 Finish(callback);
             }
 
@@ -66,26 +61,24 @@ namespace GooglePlayGames
         public static int AuthenticateCount { get; private set; }
         public static int LeaderboardUIOpened { get; private set; }
         public static int AchievementsUIOpened { get; private set; }
-        public static PlayGamesClientConfiguration Configuration { get; private set; }
 
         public static bool DebugLogEnabled { get; set; }
 
-        private static PlayGamesPlatform _instance;
-        private static readonly List<Action<bool>> _pending = new List<Action<bool>>();
-        private readonly LocalPlayer _player = new LocalPlayer();
-        private readonly Dictionary<string, List<Score>> _scores = new Dictionary<string, List<Score>>();
-        private readonly Dictionary<string, double> _progress = new Dictionary<string, double>();
+        private static PlayGamesPlatform _Instance;
+        private static readonly List<Action<bool>> _Pending = new List<Action<bool>>();
+        private readonly LocalPlayer _Player = new LocalPlayer();
+        private readonly Dictionary<string, List<Score>> _Scores = new Dictionary<string, List<Score>>();
+        private readonly Dictionary<string, double> _Progress = new Dictionary<string, double>();
 
         public static void InitializeInstance(PlayGamesClientConfiguration configuration)
         {
-            Configuration = configuration;
-            if (_instance == null) _instance = new PlayGamesPlatform();
+            if (_Instance == null) _Instance = new PlayGamesPlatform();
             else Log("already initialized");
         }
 
         public static PlayGamesPlatform Instance
         {
-            get { return _instance ?? (_instance = new PlayGamesPlatform()); }
+            get { return _Instance ?? (_Instance = new PlayGamesPlatform()); }
         }
 
         /// <summary>Makes Play Games the platform behind UnityEngine.Social.</summary>
@@ -95,15 +88,15 @@ namespace GooglePlayGames
             return Instance;
         }
 
-        public ILocalUser localUser { get { return _player; } }
+        public ILocalUser localUser { get { return _Player; } }
 
         public void ReportScore(long score, string board, Action<bool> callback)
         {
-            bool ok = _player.authenticated && !string.IsNullOrEmpty(board);
+            bool ok = _Player.authenticated && !string.IsNullOrEmpty(board);
             if (ok)
             {
-                if (!_scores.ContainsKey(board)) _scores[board] = new List<Score>();
-                _scores[board].Add(new Score { leaderboardID = board, value = score, userID = LocalPlayerId, date = DateTime.Now });
+                if (!_Scores.ContainsKey(board)) _Scores[board] = new List<Score>();
+                _Scores[board].Add(new Score { value = score, userID = LocalPlayerId, date = DateTime.Now });
             }
             Log("ReportScore " + score + " to " + board + ": " + ok);
             if (callback != null) callback(ok);
@@ -112,11 +105,11 @@ namespace GooglePlayGames
         /// <summary>Progress never goes down; 100 or more unlocks the achievement.</summary>
         public void ReportProgress(string achievementID, double progress, Action<bool> callback)
         {
-            bool ok = _player.authenticated && !string.IsNullOrEmpty(achievementID);
+            bool ok = _Player.authenticated && !string.IsNullOrEmpty(achievementID);
             if (ok)
             {
                 double old;
-                _progress[achievementID] = _progress.TryGetValue(achievementID, out old) ? Math.Max(old, progress) : progress;
+                _Progress[achievementID] = _Progress.TryGetValue(achievementID, out old) ? Math.Max(old, progress) : progress;
             }
             Log("ReportProgress " + progress + " of " + achievementID + ": " + ok);
             if (callback != null) callback(ok);
@@ -125,7 +118,7 @@ namespace GooglePlayGames
         /// <summary>The stored scores of that board, highest first; none while signed out.</summary>
         public void LoadScores(string leaderboardID, Action<IScore[]> callback)
         {
-            if (callback != null) callback(_player.authenticated ? GetScores(leaderboardID) : new IScore[0]);
+            if (callback != null) callback(_Player.authenticated ? GetScores(leaderboardID) : new IScore[0]);
         }
 
         public void ShowLeaderboardUI() { LeaderboardUIOpened++; Log("leaderboard UI opened (nothing is drawn)"); }
@@ -135,7 +128,7 @@ namespace GooglePlayGames
         public IScore[] GetScores(string leaderboardID)
         {
             List<Score> list;
-            if (leaderboardID == null || !_scores.TryGetValue(leaderboardID, out list)) return new IScore[0];
+            if (leaderboardID == null || !_Scores.TryGetValue(leaderboardID, out list)) return new IScore[0];
             return list.OrderByDescending(s => s.value).ToArray<IScore>();
         }
 
@@ -143,24 +136,23 @@ namespace GooglePlayGames
         public double? GetProgress(string achievementID)
         {
             double p;
-            return achievementID != null && _progress.TryGetValue(achievementID, out p) ? p : (double?)null;
+            return achievementID != null && _Progress.TryGetValue(achievementID, out p) ? p : (double?)null;
         }
 
         /// <summary>Test-only: answers the sign-in attempts held by HoldSignIn (with SignInSucceeds).</summary>
         public static void CompleteSignIn()
         {
-            Action<bool>[] waiting = _pending.ToArray();
-            _pending.Clear();
-            foreach (Action<bool> callback in waiting) Instance._player.Finish(callback);
+            Action<bool>[] waiting = _Pending.ToArray();
+            _Pending.Clear();
+            foreach (Action<bool> callback in waiting) Instance._Player.Finish(callback);
         }
 
         /// <summary>Test-only: forgets the instance, its data, the switches and the records.</summary>
         public static void Reset()
         {
-            if (_instance != null && ReferenceEquals(Social.Active, _instance)) Social.Active = null;
-            _instance = null;
-            _pending.Clear();
-            Configuration = null;
+            if (_Instance != null && ReferenceEquals(Social.Active, _Instance)) Social.Active = null;
+            _Instance = null;
+            _Pending.Clear();
             SignInSucceeds = true;
             HoldSignIn = false;
             DebugLogEnabled = false;

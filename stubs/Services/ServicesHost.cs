@@ -12,7 +12,6 @@ namespace Stubs
             UnityEngine.Advertisements.Advertisement.Reset();
             Soomla.Store.StoreInventory.Reset();
             UnityEngine.EventSystems.EventSystem.current = null;
-            GoogleMobileAds.Api.InterstitialAd.FailDelayMilliseconds = 50;
         }
     }
 }

@@ -7,14 +7,12 @@ namespace UnityEngine.SocialPlatforms
 {
     public interface ILocalUser
     {
-        string id { get; }
         bool authenticated { get; }
         void Authenticate(Action<bool> callback);
     }
 
     public interface IScore
     {
-        string leaderboardID { get; }
         long value { get; }
         string formattedValue { get; }
         string userID { get; }
@@ -36,13 +34,12 @@ namespace UnityEngine.SocialPlatforms
     {
         private class NobodyUser : ILocalUser
         {
-            public string id { get { return "0"; } }
             public bool authenticated { get { return false; } }
             public void Authenticate(Action<bool> callback) { if (callback != null) callback(false); }
         }
 
-        private readonly ILocalUser _user = new NobodyUser();
-        public ILocalUser localUser { get { return _user; } }
+        private readonly ILocalUser _User = new NobodyUser();
+        public ILocalUser localUser { get { return _User; } }
         public void ReportScore(long score, string board, Action<bool> callback) { if (callback != null) callback(false); }
         public void ReportProgress(string achievementID, double progress, Action<bool> callback) { if (callback != null) callback(false); }
         public void LoadScores(string leaderboardID, Action<IScore[]> callback) { if (callback != null) callback(new IScore[0]); }
@@ -55,13 +52,13 @@ namespace UnityEngine
 {
     public static class Social
     {
-        private static ISocialPlatform _active;
+        private static ISocialPlatform _Active;
 
         /// <summary>The platform answering every call; setting null goes back to the local platform.</summary>
         public static ISocialPlatform Active
         {
-            get { return _active ?? (_active = new LocalPlatform()); }
-            set { _active = value; }
+            get { return _Active ?? (_Active = new LocalPlatform()); }
+            set { _Active = value; }
         }
 
         public static ILocalUser localUser { get { return Active.localUser; } }

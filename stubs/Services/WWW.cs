@@ -21,27 +21,26 @@ namespace UnityEngine
 
     public class WWW : CustomYieldInstruction
     {
-        private static int _inFlight;
-        private volatile bool _isDone;
+        private static int _InFlight;
+        private volatile bool _IsDone;
 
         public WWW(string url, WWWForm form)
         {
             this.url = url;
-            Interlocked.Increment(ref _inFlight);
+            Interlocked.Increment(ref _InFlight);
             List<KeyValuePair<string, string>> fields = form != null ? new List<KeyValuePair<string, string>>(form.Fields)
                                                                      : new List<KeyValuePair<string, string>>();
             Task.Run(() => Post(fields));
         }
 
         public string url { get; private set; }
-        public bool isDone { get { return _isDone; } }
         /// <summary>Null on success; the failure's message, or "code reason" for a non-2xx answer.</summary>
         public string error { get; private set; }
         public string text { get; private set; }
-        public override bool keepWaiting { get { return !_isDone; } }
+        public override bool keepWaiting { get { return !_IsDone; } }
 
         /// <summary>For the host's part: requests started and not yet done.</summary>
-        public static int InFlight { get { return Volatile.Read(ref _inFlight); } }
+        public static int InFlight { get { return Volatile.Read(ref _InFlight); } }
 
         /// <summary>For the host's part: waits (wall clock) until no request is in flight.</summary>
         public static bool WaitForAll(int timeoutMilliseconds)
@@ -74,8 +73,8 @@ namespace UnityEngine
             }
             finally
             {
-                _isDone = true;
-                Interlocked.Decrement(ref _inFlight);
+                _IsDone = true;
+                Interlocked.Decrement(ref _InFlight);
             }
         }
     }

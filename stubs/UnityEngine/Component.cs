@@ -25,16 +25,10 @@ namespace UnityEngine
 			set { _GameObject.tag = value; }
 		}
 
-		public Component GetComponent(Type type) { return _GameObject.GetComponent(type); }
 		public T GetComponent<T>() { return _GameObject.GetComponent<T>(); }
 		public T[] GetComponents<T>() { return _GameObject.GetComponents<T>(); }
 		public T GetComponentInChildren<T>() { return _GameObject.GetComponentInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>() { return _GameObject.GetComponentsInChildren<T>(); }
-
-		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			_GameObject.SendMessage(methodName, value, options);
-		}
 
 		public void BroadcastMessage(string methodName, SendMessageOptions options)
 		{
@@ -50,7 +44,6 @@ namespace UnityEngine
 		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
 		public Collider collider { get { return GetComponent<Collider>(); } }
-		public Camera camera { get { return GetComponent<Camera>(); } }
 	}
 
 	public class Behaviour : Component
@@ -105,19 +98,9 @@ namespace UnityEngine
 			EngineHost.AddInvoke(this, methodName, time, repeatRate);
 		}
 
-		public void CancelInvoke()
-		{
-			EngineHost.CancelInvoke(this, null);
-		}
-
 		public void CancelInvoke(string methodName)
 		{
 			EngineHost.CancelInvoke(this, methodName);
-		}
-
-		public bool IsInvoking(string methodName)
-		{
-			return EngineHost.IsInvoking(this, methodName);
 		}
 
 		public static void print(object message)

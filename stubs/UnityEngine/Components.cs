@@ -200,11 +200,6 @@ namespace UnityEngine
 		{
 			isPlaying = clip != null;
 		}
-
-		public void Stop()
-		{
-			isPlaying = false;
-		}
 	}
 
 	public class RuntimeAnimatorController : Object
@@ -267,7 +262,6 @@ namespace UnityEngine
 					nearest = distance;
 					found = true;
 					hitInfo.collider = collider;
-					hitInfo.distance = distance;
 					hitInfo.point = ray.GetPoint(distance);
 					hitInfo.normal = FaceNormal(box, hitInfo.point);
 				}

@@ -71,7 +71,6 @@ namespace UnityEngine
 			Time.deltaTime = 0f;
 			Time.frameCount = 0;
 			Time.timeScale = 1f;
-			Application.isLoadingLevel = false;
 			PlayerPrefs.DeleteAll();
 		}
 
@@ -442,12 +441,7 @@ namespace UnityEngine
 
 		internal static void CancelInvoke(MonoBehaviour owner, string name)
 		{
-			_Invokes.RemoveAll(entry => entry.Owner == owner && (name == null || entry.Name == name));
-		}
-
-		internal static bool IsInvoking(MonoBehaviour owner, string name)
-		{
-			return _Invokes.Exists(entry => entry.Owner == owner && entry.Name == name);
+			_Invokes.RemoveAll(entry => entry.Owner == owner && entry.Name == name);
 		}
 
 		private static void RunInvokes()

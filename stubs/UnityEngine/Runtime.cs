@@ -20,8 +20,8 @@ namespace UnityEngine
 
 	public static class Application
 	{
-		/// <summary>No level loads here; the host's part may raise the flag to try the code paths that check it.</summary>
-		public static bool isLoadingLevel { get; set; }
+		/// <summary>No level loads here.</summary>
+		public static bool isLoadingLevel { get { return false; } }
 
 		/// <summary>The folder named by the GAME_DATA_PATH setting, else one under the user's local data.</summary>
 		public static string persistentDataPath

@@ -22,7 +22,6 @@ namespace UnityEngine
 		}
 
 		public Vector3 localPosition { get { return _LocalPosition; } set { _LocalPosition = value; } }
-		public Quaternion localRotation { get { return _LocalRotation; } set { _LocalRotation = value; } }
 		public Vector3 localScale { get { return _LocalScale; } set { _LocalScale = value; } }
 
 		public Vector3 lossyScale
@@ -40,12 +39,6 @@ namespace UnityEngine
 		{
 			get { return _Parent == null ? _LocalRotation : _Parent.rotation * _LocalRotation; }
 			set { _LocalRotation = _Parent == null ? value : Quaternion.Inverse(_Parent.rotation) * value; }
-		}
-
-		public Vector3 eulerAngles
-		{
-			get { return rotation.eulerAngles; }
-			set { rotation = Quaternion.Euler(value); }
 		}
 
 		public Vector3 localEulerAngles

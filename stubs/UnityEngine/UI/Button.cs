@@ -7,10 +7,10 @@ namespace UnityEngine.UI
         public class ButtonClickedEvent : UnityEngine.Events.UnityEvent { }
 
         // Listeners added from code are not serialized, so a copy starts with none (as in Unity).
-        private ButtonClickedEvent _onClick = new ButtonClickedEvent();
-        [SerializeField] private bool _interactable = true;
+        private ButtonClickedEvent _OnClick = new ButtonClickedEvent();
+        [SerializeField] private bool _Interactable = true;
 
-        public ButtonClickedEvent onClick { get { return _onClick; } set { _onClick = value; } }
-        public bool interactable { get { return _interactable; } set { _interactable = value; } }
+        public ButtonClickedEvent onClick { get { return _OnClick; } set { _OnClick = value; } }
+        public bool interactable { get { return _Interactable; } set { _Interactable = value; } }
     }
 }

@@ -19,8 +19,7 @@ namespace UnityEngine.EventSystems
 
     public class PointerEventData
     {
-        public PointerEventData(EventSystem eventSystem) { this.eventSystem = eventSystem; }
-        public EventSystem eventSystem { get; private set; }
+        public PointerEventData(EventSystem eventSystem) { }
         public Vector2 position { get; set; }
     }
 

@@ -4,20 +4,18 @@ namespace UnityEngine.UI
 {
     public class Image : MonoBehaviour
     {
-        [SerializeField] private Sprite _sprite;
-        [SerializeField] private float _fillAmount = 1f;
-        [SerializeField] private Color _color = Color.white;
+        [SerializeField] private Sprite _Sprite;
+        [SerializeField] private float _FillAmount = 1f;
 
-        public Sprite sprite { get { return _sprite; } set { _sprite = value; } }
+        public Sprite sprite { get { return _Sprite; } set { _Sprite = value; } }
         /// <summary>Clamped to 0..1, as the fill of a filled image.</summary>
-        public float fillAmount { get { return _fillAmount; } set { _fillAmount = Mathf.Clamp01(value); } }
-        public Color color { get { return _color; } set { _color = value; } }
+        public float fillAmount { get { return _FillAmount; } set { _FillAmount = Mathf.Clamp01(value); } }
     }
 
     public class Text : MonoBehaviour
     {
-        [SerializeField] private string _text = "";
+        [SerializeField] private string _Text = "";
 
-        public string text { get { return _text; } set { _text = value; } }
+        public string text { get { return _Text; } set { _Text = value; } }
     }
 }

@@ -7,14 +7,14 @@ namespace UnityEngine.Events
 
     public class UnityEvent
     {
-        private readonly List<UnityAction> _listeners = new List<UnityAction>();
+        private readonly List<UnityAction> _Listeners = new List<UnityAction>();
 
-        public void AddListener(UnityAction call) { if (call != null) _listeners.Add(call); }
+        public void AddListener(UnityAction call) { if (call != null) _Listeners.Add(call); }
 
         /// <summary>Calls every listener; a listener added or removed meanwhile counts from the next call.</summary>
         public void Invoke()
         {
-            foreach (UnityAction call in _listeners.ToArray()) call();
+            foreach (UnityAction call in _Listeners.ToArray()) call();
         }
     }
 }

@@ -16,7 +16,6 @@ namespace UnityEngine
 
         public Bounds(Vector3 center, Vector3 size) { this.center = center; extents = size * 0.5f; }
 
-        public Vector3 size { get { return extents * 2f; } set { extents = value * 0.5f; } }
         public Vector3 min => center - extents;
         public Vector3 max => center + extents;
 
@@ -70,7 +69,6 @@ namespace UnityEngine
         public float distance;
 
         public Plane(Vector3 inNormal, Vector3 inPoint) { normal = inNormal.normalized; distance = -Vector3.Dot(normal, inPoint); }
-        public Plane(Vector3 inNormal, float d) { normal = inNormal.normalized; distance = d; }
 
         public float GetDistanceToPoint(Vector3 point) => Vector3.Dot(normal, point) + distance;
 
@@ -85,24 +83,22 @@ namespace UnityEngine
 
     public struct Ray
     {
-        Vector3 _origin, _direction;
+        Vector3 _Origin, _Direction;
 
-        public Ray(Vector3 origin, Vector3 direction) { _origin = origin; _direction = direction.normalized; }
+        public Ray(Vector3 origin, Vector3 direction) { _Origin = origin; _Direction = direction.normalized; }
 
-        public Vector3 origin { get { return _origin; } set { _origin = value; } }
-        public Vector3 direction { get { return _direction; } set { _direction = value.normalized; } }
+        public Vector3 origin { get { return _Origin; } set { _Origin = value; } }
+        public Vector3 direction { get { return _Direction; } set { _Direction = value.normalized; } }
 
-        public Vector3 GetPoint(float distance) => _origin + _direction * distance;
+        public Vector3 GetPoint(float distance) => _Origin + _Direction * distance;
     }
 
     public struct RaycastHit
     {
         public Vector3 point { get; set; }
         public Vector3 normal { get; set; }
-        public float distance { get; set; }
         public Collider collider { get; set; }
         public Transform transform => collider != null ? collider.transform : null;
-        public Rigidbody rigidbody => collider != null ? collider.attachedRigidbody : null;
     }
 
     public static class GeometryUtility

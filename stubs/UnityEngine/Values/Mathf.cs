@@ -20,7 +20,6 @@ namespace UnityEngine
         public static int Min(int a, int b) => a < b ? a : b;
 
         public static float Abs(float f) => Math.Abs(f);
-        public static int Abs(int i) => Math.Abs(i);
         public static float Sign(float f) => f >= 0f ? 1f : -1f;
 
         // System.Math.Round rounds halves to even, as the engine does.

@@ -5,17 +5,17 @@ namespace UnityEngine
 {
     public static class Random
     {
-        static int _seed = Environment.TickCount;
-        static System.Random _rng = new System.Random(_seed);
+        static int _Seed = Environment.TickCount;
+        static System.Random _Rng = new System.Random(_Seed);
 
-        public static int seed { get { return _seed; } set { _seed = value; _rng = new System.Random(value); } }
+        public static int seed { get { return _Seed; } set { _Seed = value; _Rng = new System.Random(value); } }
 
         // A float in [0, 1], both ends included.
-        public static float value => (float)(_rng.Next(0, (1 << 24) + 1) / (double)(1 << 24));
+        public static float value => (float)(_Rng.Next(0, (1 << 24) + 1) / (double)(1 << 24));
 
         public static float Range(float min, float max) => min + (max - min) * value;
 
-        public static int Range(int min, int max) => max <= min ? min : _rng.Next(min, max);
+        public static int Range(int min, int max) => max <= min ? min : _Rng.Next(min, max);
 
         public static Vector3 insideUnitSphere
         {
@@ -32,7 +32,7 @@ namespace UnityEngine
         {
             get
             {
-                double u1 = _rng.NextDouble(), a = 2 * Math.PI * _rng.NextDouble(), b = 2 * Math.PI * _rng.NextDouble();
+                double u1 = _Rng.NextDouble(), a = 2 * Math.PI * _Rng.NextDouble(), b = 2 * Math.PI * _Rng.NextDouble();
                 double s1 = Math.Sqrt(1 - u1), s2 = Math.Sqrt(u1);
                 return new Quaternion((float)(s1 * Math.Sin(a)), (float)(s1 * Math.Cos(a)), (float)(s2 * Math.Sin(b)), (float)(s2 * Math.Cos(b)));
             }
