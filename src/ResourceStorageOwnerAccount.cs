@@ -14,11 +14,10 @@ public class ResourceStorageOwnerAccount : MonoBehaviour
         return CustomPlayerPrefs.GetEntry<int>(GetKey(ResourceType));
     }
 
-    //Sets the stock of the type and saves it
+    //Sets the stock of the type (SetEntry saves it)
     public void SetResource(ResourceTypes ResourceType, int Amount)
     {
         CustomPlayerPrefs.SetEntry(GetKey(ResourceType), Amount);
-        CustomPlayerPrefs.Save();
     }
 
     public void ModResource(ResourceTypes ResourceType, int Delta)

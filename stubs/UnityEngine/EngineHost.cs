@@ -304,14 +304,15 @@ namespace UnityEngine
 				obj._Destroyed = true;
 				return;
 			}
+			List<GameObject> parts = new List<GameObject>(Tree(gameObject));
 			List<Component> components = new List<Component>();
-			foreach (GameObject part in Tree(gameObject))
+			foreach (GameObject part in parts)
 			{
 				components.AddRange(part._Components.FindAll(component => !(component is Transform)));
 			}
 			DestroyComponents(components);
 			gameObject.transform.SetParent(null, true);
-			foreach (GameObject part in Tree(gameObject))
+			foreach (GameObject part in parts)
 			{
 				part.transform._Destroyed = true;
 				part._Destroyed = true;
