@@ -87,7 +87,7 @@ public class AdMediator : MonoBehaviour
 	/// Holds just one pending result; a second off-thread result that arrives before Update runs is
 	/// dropped.
 	/// </summary>
-	private bool _WaitForMainThread;
+	private volatile bool _WaitForMainThread;
 	private ShowResult _ResultForMainThread;
 
 	void Start ()
@@ -168,9 +168,9 @@ public class AdMediator : MonoBehaviour
 		}
 		else
 		{
-			Service = ParseAdServices(www.text);
-			// The setter has just initialized the parsed service, so this second call initializes
-			// it again; for Unity Ads the second call only logs a warning.
+			// Set through the field, so the parsed service is initialized once, here; a MEDIATED
+			// answer then starts a single new round.
+			_service = ParseAdServices(www.text);
 			InitializeService();
 			Debug.Log("Service Mediated: "+Service);
 		}
@@ -263,14 +263,14 @@ public class AdMediator : MonoBehaviour
 		if(!Advertisement.isInitialized)
 		{
 			Advertisement.Initialize(_UnityAdsData.UnityAdsGameID, Debug.isDebugBuild);
-			// A timeout of zero or less would make ShowUnityAd give up before the first poll, so
-			// it is set to ten seconds.
-			if (_UnityAdsData.FailTimeout <= 0) { _UnityAdsData.FailTimeout = 10.0f; }
 		}
 		else
 		{
 			Debug.LogWarning("Unity ads already initialized!");
 		}
+		// A timeout of zero or less would make ShowUnityAd give up before the first poll, so
+		// it is set to ten seconds.
+		if (_UnityAdsData.FailTimeout <= 0) { _UnityAdsData.FailTimeout = 10.0f; }
 	}
 
 	private void InitializeUnityAds(string gameID)
@@ -367,11 +367,12 @@ public class AdMediator : MonoBehaviour
 		}
 		else
 		{
-			// The first queued result wins until Update clears the flag.
+			// The first queued result wins until Update clears the flag. The result is stored
+			// before the flag is raised, so Update never reads an older one.
 			if (!_WaitForMainThread)
 			{
-				_WaitForMainThread = true;
 				_ResultForMainThread = adResult;
+				_WaitForMainThread = true;
 			}
 		}
 	}
@@ -426,13 +427,14 @@ public class AdMediator : MonoBehaviour
 	private IEnumerator ShowUnityAd()
 	{
 		float time = 0.0f;
-		// Polls every 0.2 s; with the default 10 s timeout it gives up after about 50 polls, and
-		// no result is raised then.
+		// Polls every 0.2 s; with the default 10 s timeout it gives up after about 50 polls and
+		// reports Failed.
 		while (!Advertisement.isReady())
 		{
 			if (time >= _UnityAdsData.FailTimeout)
 			{
 				Debug.LogError("Unity ads could not be displayed before timeout ["+_UnityAdsData.FailTimeout+"]");
+				HandleResult(ShowResult.Failed);
 				yield break;
 			}
 			Debug.Log ("-interstitial not yet loaded");

@@ -57,7 +57,7 @@ public class AnimatedEnemyController : MonoBehaviour {
 
 	public void UseWeapon(WeaponSlots slot) {
 		if (WeaponUserRef != null) {
-			WeaponUserRef.UseWeaponSlot(WeaponSlots.PRIMARY);
+			WeaponUserRef.UseWeaponSlot(slot);
 		}
 	}
 

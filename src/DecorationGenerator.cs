@@ -15,7 +15,7 @@ public class DecorationGenerator : MonoBehaviour {
 	private void GenerateDecorations() {
 		bool hasBoxCollider = gameObject.GetComponent<BoxCollider>();
 		if (hasBoxCollider) {
-			Destroy(gameObject.GetComponent<BoxCollider>());
+			DestroyImmediate(gameObject.GetComponent<BoxCollider>());
 		}
 		bool hasMeshCollide = gameObject.GetComponent<MeshCollider>();
 		if (!hasMeshCollide) {

@@ -52,10 +52,11 @@ public class EnemyActivityController : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Same mapping as Update, but driven by the argument. It does not change the ToggleActivity
-	/// field that Update reads.
+	/// Same mapping as Update, but driven by the argument. It sets the ToggleActivity field that
+	/// Update reads, so the mode holds.
 	/// </summary>
 	public void ToggleActivityMode(bool Enabled) {
+		ToggleActivity = Enabled;
 		if (_DestructableRef != null && _ToggleInvulnerablity) {
 			_DestructableRef.ToggleInvulnerablity(!Enabled);
 		}

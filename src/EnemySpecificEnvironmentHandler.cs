@@ -31,11 +31,11 @@ public class EnemySpecificEnvironmentHandler : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Skipped during level loads. If this is destroyed before triggering, the saved speed is still
-	/// the default zero vector.
+	/// Skipped during level loads, and when this was destroyed before triggering (it is disabled
+	/// only once it has stopped the scenery and saved the speed).
 	/// </summary>
 	private void OnDestroy() {
-		if (!Application.isLoadingLevel) {
+		if (!Application.isLoadingLevel && !enabled) {
 			SceneryManager sceneryManager = FindObjectOfType<SceneryManager>();
 			if (sceneryManager != null) {
 				sceneryManager.SlideSpeed = _OriginalSlideSpeed;

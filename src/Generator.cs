@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Linq;
 
 /// <summary>
 /// Base generator: instantiates each entry of GetGenerationElements, positions it, and recurses
@@ -89,7 +90,8 @@ public class Generator : MonoBehaviour {
     /// well.
     /// </summary>
     public virtual void CleanGeneratedElements(bool CleanSelf) {
-        foreach (Transform child in transform) {
+        // Goes over a copy: DestroyImmediate takes a child out of the transform at once.
+        foreach (Transform child in transform.Cast<Transform>().ToList()) {
             var childGameObject = child.gameObject;
             if (childGameObject == gameObject) {
                 //skip self

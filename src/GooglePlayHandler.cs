@@ -103,6 +103,7 @@ public class GooglePlayHandler : MonoBehaviour {
                     if (authenticated) {
                         Debug.LogWarning("Load player data");
                         CustomPlayerPrefs.Load();
+                        SaveAuthenticationState();
                     }
 
                     if (mainMenu != null) {

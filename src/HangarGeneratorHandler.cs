@@ -78,6 +78,8 @@ public class HangarGeneratorHandler : MonoBehaviour
             //if the touch began...
             if (tch.phase == TouchPhase.Began)
             {
+                // A press on UI or on nothing leaves no object from an earlier tap behind.
+                _TouchObject = null;
                 // UI elements under the finger block world taps, so buttons over the scene don't
                 // also trigger harvests.
                 if (IsInputShielded())

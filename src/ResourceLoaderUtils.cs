@@ -2,8 +2,8 @@ using UnityEngine;
 using System.Collections.Generic;
 
 /// <summary>
-/// Computes and sells credit-paid resource refills, using confirmation popups and cached upgrade
-/// levels.
+/// Computes and sells credit-paid resource refills, using confirmation popups and the upgrade
+/// levels read for each popup.
 /// </summary>
 public static class ResourceLoaderUtils
 {
@@ -83,11 +83,11 @@ public static class ResourceLoaderUtils
             //set the cost for the percentage
             int cost = GetCostForPercentage(i / 100f);
 
-            //if the player has balance for more than the current percentage,
+            //if the player's balance covers the difference to the current percentage,
             //activate a confirmation popup telling the player exactly how much
             //it will cost to fill up to that percentage.
 
-            if (cost < resources)
+            if (cost - GetCostForPercentage(currentPercentage) <= resources)
             {
                 popupObj = Object.Instantiate(ConfirmationPopupPrefab) as GameObject;
                 popupObj.name = "resourceFillPopup";
@@ -152,7 +152,7 @@ public static class ResourceLoaderUtils
         {
             int cost = GetCostForPercentage(i / 100f);
 
-            if (cost < resources)
+            if (cost - GetCostForPercentage(currentPercentage) <= resources)
             {
                 int fillCost = GetCostForPercentage(currentPercentage);
                 return (cost - fillCost);
@@ -193,29 +193,26 @@ public static class ResourceLoaderUtils
         }
     }
 
-    //A function that fills the upgrade list, to avoid calling the store inventory too often
+    //A function that fills the upgrade list once per popup or cost query, so an upgrade bought
+    //since the last one counts, and the confirmed fill uses the levels that were shown.
     private static void FillUpgradeList()
     {
-        //failsafe to not recall registries over and over again.
-        if (_ResourceUpgrades == null)
+        List<string> ids = ShopManager.GetItemsIDsInCategory("Resources");
+        //cache the arrays
+        _ResourceUpgrades = new int[ids.Count];
+
+        int enums = System.Enum.GetValues(typeof(ResourceTypes)).Length;
+        // Indexes ids by enum position, which assumes the "Resources" category lists at least
+        // one id per type, in enum order.
+        for (int i = 0; i < enums; i++)
         {
-            List<string> ids = ShopManager.GetItemsIDsInCategory("Resources");
-            //cache the arrays
-            _ResourceUpgrades = new int[ids.Count];
+            Soomla.Store.UpgradeVG upgrade = Soomla.Store.StoreInfo.GetItemByItemId(ids[i]) as Soomla.Store.UpgradeVG;
 
-            int enums = System.Enum.GetValues(typeof(ResourceTypes)).Length;
-            // Indexes ids by enum position, which assumes the "Resources" category lists at least
-            // one id per type, in enum order.
-            for (int i = 0; i < enums; i++)
+            if (upgrade == null)
             {
-                Soomla.Store.UpgradeVG upgrade = Soomla.Store.StoreInfo.GetItemByItemId(ids[i]) as Soomla.Store.UpgradeVG;
-
-                if (upgrade == null)
-                {
-                    continue;
-                }
-                _ResourceUpgrades[i] = Soomla.Store.StoreInventory.GetGoodUpgradeLevel(upgrade.GoodItemId);
+                continue;
             }
+            _ResourceUpgrades[i] = Soomla.Store.StoreInventory.GetGoodUpgradeLevel(upgrade.GoodItemId);
         }
     }
 

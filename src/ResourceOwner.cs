@@ -63,8 +63,11 @@ public class ResourceOwner : MonoBehaviour
         if (pickup != null)
         {
             // Same-tag pickups are ignored, so a ship can't collect its own dropped resources.
-            if (pickup.tag != tag)
+            // A pickup is taken once: one that stays or touches again adds nothing more.
+            if (pickup.tag != tag && !pickup.Picked)
             {
+                pickup.Picked = true;
+
                 // The sound plays only when there are subscribers. The notification is shown
                 // either way.
                 if (OnResourcePickup != null)
@@ -171,7 +174,8 @@ public class ResourceOwner : MonoBehaviour
                 //create a maximum of 5 resources if the amount is more than 100000.
                 //pointless to divide the amount further after that.
                 //Spawn a sphere. Give it the right resource type. Give some amount of the resource to it.
-                int amount = i < resourceDivider - 1 ? Random.Range(10, packet.Amount) : packet.Amount;
+                // A draw never takes more than is left, even when less than 10 remains.
+                int amount = i < resourceDivider - 1 ? Mathf.Min(Random.Range(10, packet.Amount), packet.Amount) : packet.Amount;
 
                 if (amount >= 1)
                 {

@@ -38,17 +38,17 @@ public class ResourcePickup : Pickup
 			// is accepted.
 			if (other.gameObject != OriginalSource && other.gameObject.tag == PickerTag)
 			{
-				//The pickup is set as picked
-				Picked = true;
-
-				//and performs the callback
+				// The owner sets Picked when it takes the packet, whichever of the two hears the
+				// contact first. This side performs the callback.
 				if (OnResourcePickedUp != null)
 				{
 					OnResourcePickedUp(this);
 				}
 				// A short delay lets the pickup callbacks finish before the object is removed.
-				// DestroyOnPickup isn't consulted.
-				Destroy(gameObject, 0.1f);
+				if (DestroyOnPickup)
+				{
+					Destroy(gameObject, 0.1f);
+				}
 
 			}
 		}

@@ -80,6 +80,10 @@ public class EnemiesShipsTests : EngineTest
 		activity.ToggleActivity = false;
 		EngineHost.Step();
 		Assert.Equal(new[] { true, false, true }, new[] { hull.IsInvulnerable, fire.AutoFire, aim.enabled });
+		// a mode set by another part of the game holds past the next Update
+		activity.ToggleActivityMode(true);
+		EngineHost.Step();
+		Assert.Equal(new[] { false, true, true }, new[] { hull.IsInvulnerable, fire.AutoFire, aim.enabled });
 	}
 
 	[Theory]
@@ -124,6 +128,11 @@ public class EnemiesShipsTests : EngineTest
 		EngineHost.Run(0.04f);
 		Assert.Equal(new Vector3(0f, 0f, -10f), scenery.SlideSpeed);
 		Assert.True(handler == null && environment != null);
+		// an enemy gone before its environment arrives leaves the scenery's speed alone
+		root.transform.position = new Vector3(0f, 0f, 5f);
+		Object.Destroy(Object.Instantiate(prefab));
+		EngineHost.Run(0.04f);
+		Assert.Equal(new Vector3(0f, 0f, -10f), scenery.SlideSpeed);
 		Assert.Empty(EngineHost.Errors);
 	}
 

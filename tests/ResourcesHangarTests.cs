@@ -24,6 +24,7 @@ public class ResourcesHangarTests : EngineTest
 		obj.tag = tag;
 		ResourcePickup p = obj.AddComponent<ResourcePickup>();
 		p.PickerTag = "Player";
+		p.DestroyOnPickup = true;
 		p.Packet = new ResourcePacket(type, amount);
 		return p;
 	}
@@ -62,6 +63,16 @@ public class ResourcesHangarTests : EngineTest
 		// an owner of another tag (here the pickup's own) takes nothing and leaves it
 		Assert.Equal(0, enemy.ResourceHaul.GetResource(RED));
 		Assert.False(q == null);
+		// one kept on pickup that touches the player again is counted once
+		ResourcePickup kept = Drop(new GameObject("K"), "Enemy", GREEN, 40);
+		kept.DestroyOnPickup = false;
+		foreach (float z in new[] { 0f, 30f, 0f })
+		{
+			kept.transform.position = new Vector3(0, 0, z);
+			EngineHost.Step();
+		}
+		Assert.Equal(40, player.ResourceHaul.GetResource(GREEN));
+		Assert.False(kept == null);
 		Assert.Empty(EngineHost.Errors);
 	}
 
@@ -107,6 +118,12 @@ public class ResourcesHangarTests : EngineTest
 		// drained; its own drops (same tag, own source) neither go back nor vanish
 		Assert.All(owner.ResourceHaul.GetResources(), r => Assert.Equal(0, r.Amount));
 		Assert.Empty(EngineHost.Errors);
+		// seed 12: the first of three draws takes 315 of 317, and the next may take only the 2 left
+		owner.AddResource(new ResourcePacket(RED, 317));
+		UnityEngine.Random.seed = 12;
+		owner.ReleaseResources(d);
+		Assert.Equal(1317, UnityEngine.Object.FindObjectsOfType<ResourcePickup>().Where(p => p.Packet.ResourceType == RED).Sum(p => p.Packet.Amount));
+		Assert.Equal(0, owner.ResourceHaul.GetResource(RED));
 	}
 
 	[Fact]

@@ -29,8 +29,7 @@ public class SettingsRefillTests : EngineTest
 		return p;
 	}
 
-	// every refill test uses levels 1,0,2,0 (ResourceLoaderUtils caches them): capacities 1500+1000+2000+1000,
-	// so 100% costs 5500 * 10 = 55000 credits
+	// levels 1,0,2,0: capacities 1500+1000+2000+1000, so 100% costs 5500 * 10 = 55000 credits
 	static ResourceStorageOwnerAccount Storage(int blue, int credits)
 	{
 		StoreInventory.SetGoodUpgradeLevel("capacity_blue", 1);
@@ -141,23 +140,23 @@ public class SettingsRefillTests : EngineTest
 		ResourceLoaderUtils.CalculateResourceLoad(info, confirm);
 		EngineHost.Step();
 		PopupGUI gui = Assert.Single(Popups());
-		// 54% (29700) is the highest below 30000; the 20% held (11000) is not charged
-		Assert.Equal("Fill the storage to 54% for 18700 credits? Your balance: 30000 credits.", gui.MessageText.text);
-		Assert.Equal(18700, ResourceLoaderUtils.GetCurrentCost());
+		// 74% costs 40700, less the 20% held (11000): 29700, the most that 30000 covers
+		Assert.Equal("Fill the storage to 74% for 29700 credits? Your balance: 30000 credits.", gui.MessageText.text);
+		Assert.Equal(29700, ResourceLoaderUtils.GetCurrentCost());
 		gui.ConfirmButton.onClick.Invoke();
 		EngineHost.Step();
-		Assert.Equal(new[] { 810, 540, 1080, 540 }, Enum.GetValues<ResourceTypes>().Select(acc.GetResource));
-		Assert.Equal(11300, Credits());
-		Assert.Equal("Storage filled to 54% for 18700 credits.", Assert.Single(Popups()).MessageText.text);
-		Assert.Equal(0.54f, CustomPlayerPrefs.GetEntry<float>("ResourceFillAmount"));
+		Assert.Equal(new[] { 1110, 740, 1480, 740 }, Enum.GetValues<ResourceTypes>().Select(acc.GetResource));
+		Assert.Equal(300, Credits());
+		Assert.Equal("Storage filled to 74% for 29700 credits.", Assert.Single(Popups()).MessageText.text);
+		Assert.Equal(0.74f, CustomPlayerPrefs.GetEntry<float>("ResourceFillAmount"));
 		Assert.Contains("event:Hangar/ResourceLoad", acc.GetComponent<GoogleAnalyticsV3>().Hits);
 		Assert.Empty(EngineHost.Errors);
 	}
 
 	[Theory]
 	[InlineData(1500, 99999, "The storage is already full.")]
-	// 21% costs 11550 in all, though only 550 more than the 20% held
-	[InlineData(300, 11550, "Not enough credits to fill the storage.")]
+	// 21% costs 550 more than the 20% held
+	[InlineData(300, 549, "Not enough credits to fill the storage.")]
 	public void InfoPopupWhenFullOrTooPoor(int blue, int credits, string text)
 	{
 		Storage(blue, credits);
@@ -168,7 +167,7 @@ public class SettingsRefillTests : EngineTest
 	}
 
 	[Fact]
-	public void FullPriceBalanceOffersOneLessAndCancelKeepsAll()
+	public void ExactBalanceOffersTheFullFillAndCancelKeepsAll()
 	{
 		GameObject info = Popup("Info"), confirm = Popup("Confirm");
 		ResourceLoaderUtils.CalculateResourceLoad(info, confirm);
@@ -177,11 +176,14 @@ public class SettingsRefillTests : EngineTest
 		ResourceStorageOwnerAccount acc = Storage(0, 55000);
 		ResourceLoaderUtils.CalculateResourceLoad(info, confirm);
 		PopupGUI gui = Assert.Single(Popups());
-		Assert.Equal("Fill the storage to 99% for 54450 credits? Your balance: 55000 credits.", gui.MessageText.text);
+		Assert.Equal("Fill the storage to 100% for 55000 credits? Your balance: 55000 credits.", gui.MessageText.text);
 		gui.CancelButton.onClick.Invoke();
 		EngineHost.Step();
 		Assert.Empty(Popups());
 		Assert.Equal(55000, Credits());
 		Assert.Equal(0, acc.GetResource(RED));
+		// an upgrade bought since (red 1000 to 1500) counts: 100% is 60000 now, 91% the most that 55000 covers
+		StoreInventory.SetGoodUpgradeLevel("capacity_red", 1);
+		Assert.Equal(54600, ResourceLoaderUtils.GetCurrentCost());
 	}
 }

@@ -244,12 +244,13 @@ public class WavesSceneryTests : EngineTest
 		kept.localPosition = new Vector3(5, 0, 0);
 		plain.localPosition = new Vector3(0, 0, 7);
 		gen.Helpers = new List<Transform> { kept, kept, plain };
-		gen.Elements = new List<GameObject> { nested, null, b };
+		gen.Elements = new List<GameObject> { nested, null, b, b };
 		for (int pass = 0; pass < 2; pass++)
 		{
 			gen.Generate(0);
 			Assert.True(plain == null);
-			Assert.Equal(2, gen.transform.childCount);
+			// the helper and two B clones: the second pass replaces both of the first's
+			Assert.Equal(3, gen.transform.childCount);
 			Assert.Equal(1, kept.childCount);
 			Transform placed = kept.GetChild(0);
 			Near(new Vector3(5, 10, 0), placed.position);

@@ -130,15 +130,12 @@ namespace UnityEngine
 			return _Children.FindAll(child => !child._Destroyed);
 		}
 
-		/// <summary>Goes over a copy of the children, so a child destroyed on the way is passed over.</summary>
+		/// <summary>Goes by index over the live children, as the engine does: a child removed on the way shifts the ones after it.</summary>
 		public IEnumerator GetEnumerator()
 		{
-			foreach (Transform child in LiveChildren())
+			for (int index = 0; index < childCount; index++)
 			{
-				if (!child._Destroyed && child._Parent == this)
-				{
-					yield return child;
-				}
+				yield return GetChild(index);
 			}
 		}
 
