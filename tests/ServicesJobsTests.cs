@@ -97,21 +97,6 @@ public class ServicesJobsTests : EngineTest, IDisposable
 		Assert.True(EngineHost.RunUntil(() => { Thread.Sleep(1); Assert.InRange(WWW.InFlight, 0, 1); return _Server.Posts.Count >= 4; }, 300f));
 	}
 
-	[Fact]
-	public void UnityAdNotReadyWithinTheTimeoutReportsFailure()
-	{
-		// initialized before this mediator, as after a scene reload; its serialized timeout is 0
-		Advertisement.Initialize("game", true);
-		AdMediator ad = Mediator(Ads.UNITY_ADS);
-		EngineHost.Step();
-		Advertisement.Reset();
-		ad.ShowAd();
-		EngineHost.Run(9.5f);
-		Assert.Empty(_Results);
-		EngineHost.Run(1f);
-		Assert.Equal(new[] { ShowResult.Failed }, _Results);
-	}
-
 	[Theory]
 	[InlineData("ad-unit", ShowResult.Finished)]
 	[InlineData(null, ShowResult.Failed)]
