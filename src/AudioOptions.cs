@@ -41,17 +41,17 @@ public class AudioOptions : MonoBehaviour
 
 		// The value is stored as "volume|enabled", for example "0.5|True"; with fewer than two
 		// parts the defaults are used and saved again.
-		string[] MusicVolumeData = CustomPlayerPrefs.GetString("MusicVolume", string.Empty).Split('|');
-		if (MusicVolumeData != null && MusicVolumeData.Length > 1)
+		string[] VolumeData = CustomPlayerPrefs.GetString("MusicVolume", string.Empty).Split('|');
+		if (VolumeData != null && VolumeData.Length > 1)
 		{
 			_MusicVolume = new AudioTypeData();
 			// An unparsable volume falls back to 1 while the enabled flag is still read.
-			if (!float.TryParse(MusicVolumeData[0], out _MusicVolume.Volume))
+			if (!float.TryParse(VolumeData[0], out _MusicVolume.Volume))
 			{
 				_MusicVolume.Volume = 1.0f;
 			}
 			// Only the text "true", in any case, enables the type; anything else disables it.
-			_MusicVolume.IsEnabled = MusicVolumeData[1].ToLower() == "true";
+			_MusicVolume.IsEnabled = VolumeData[1].ToLower() == "true";
 		}
 		else
 		{
@@ -60,17 +60,15 @@ public class AudioOptions : MonoBehaviour
 			_MusicVolume.IsEnabled = true;
 			SaveInitialData = true;
 		}
-		// The same array variable is reused to read the sound setting.
-		MusicVolumeData = null;
-		MusicVolumeData = CustomPlayerPrefs.GetString("SoundVolume", string.Empty).Split('|');
-		if (MusicVolumeData != null && MusicVolumeData.Length > 1)
+		VolumeData = CustomPlayerPrefs.GetString("SoundVolume", string.Empty).Split('|');
+		if (VolumeData != null && VolumeData.Length > 1)
 		{
 			_SoundVolume = new AudioTypeData();
-			if (!float.TryParse(MusicVolumeData[0], out _SoundVolume.Volume))
+			if (!float.TryParse(VolumeData[0], out _SoundVolume.Volume))
 			{
 				_SoundVolume.Volume = 1.0f;
 			}
-			_SoundVolume.IsEnabled = MusicVolumeData[1].ToLower() == "true";
+			_SoundVolume.IsEnabled = VolumeData[1].ToLower() == "true";
 		}
 		else
 		{

@@ -17,8 +17,8 @@ public class DecorationGenerator : MonoBehaviour {
 		if (hasBoxCollider) {
 			DestroyImmediate(gameObject.GetComponent<BoxCollider>());
 		}
-		bool hasMeshCollide = gameObject.GetComponent<MeshCollider>();
-		if (!hasMeshCollide) {
+		bool hasMeshCollider = gameObject.GetComponent<MeshCollider>();
+		if (!hasMeshCollider) {
 			gameObject.AddComponent<MeshCollider>();
 		}
 
@@ -36,16 +36,16 @@ public class DecorationGenerator : MonoBehaviour {
 			if (Physics.Raycast(ray, out hit, 6000.0f)) {
 				GameObject obj = Instantiate(decoration, hit.point, decoration.transform.rotation) as GameObject;
                 obj.transform.up = hit.normal;
-                var generathor = obj.GetComponent<Generator>();
-                if (generathor != null)
-                    generathor.Generate(0);
+                var generator = obj.GetComponent<Generator>();
+                if (generator != null)
+                    generator.Generate(0);
 				obj.transform.parent = transform;
 			}
 		}
 
 		//cleanup garbage
 		transform.position = startPosition;
-		if (!hasMeshCollide) {
+		if (!hasMeshCollider) {
 			Destroy(gameObject.GetComponent<MeshCollider>());
 		}
 		if (hasBoxCollider) {

@@ -18,13 +18,13 @@ public class DestructableHealthWatcher :  MonoBehaviour
 	/// </summary>
 	void OnEnable()
 	{
-		Destructable mas = GetComponent<Destructable>();
+		Destructable destructable = GetComponent<Destructable>();
 
-		if (mas != null && EnemyHealthBarPrefab != null)
+		if (destructable != null && EnemyHealthBarPrefab != null)
 		{
 			_HealthBar = Instantiate(EnemyHealthBarPrefab) as HealthBarGUI;
 			_HealthBar.Offset = HealthBarOffset;
-			_HealthBar.InitializeEnemyHealthBar(mas);
+			_HealthBar.InitializeEnemyHealthBar(destructable);
 			_HealthBar.ScreenRatio = Scale;
 		}
 	}

@@ -98,11 +98,11 @@ public static class GeneratorHandler
             //100 points should take about half an hour at the basic level
             System.DateTime lastHarvest = (System.DateTime)_ResourceGeneratorStatuses[ResourceType]["lastHarvest"];
 
-            // Despite its name, this holds production cycles, not minutes. For example, 72 minutes
-            // gives 2 cycles, and at level 3 that is 600, capped at the level-3 capacity of 1500.
-            double harvestedMinutes = (System.DateTime.Now - lastHarvest).TotalMinutes / PRODUCTION_TIME;
+            // For example, 72 minutes give 2 production cycles, and at level 3 that is 600, capped
+            // at the level-3 capacity of 1500.
+            double harvestedCycles = (System.DateTime.Now - lastHarvest).TotalMinutes / PRODUCTION_TIME;
             return System.Math.Min((int)_ResourceGeneratorStatuses[ResourceType]["maxCapacity"],
-                                   harvestedMinutes * (GENERATED_PER_UPGRADE * (int)_ResourceGeneratorStatuses[ResourceType]["currentLevel"]));
+                                   harvestedCycles * (GENERATED_PER_UPGRADE * (int)_ResourceGeneratorStatuses[ResourceType]["currentLevel"]));
         }
         return -1;
     }

@@ -187,7 +187,7 @@ public class HangarGeneratorHandler : MonoBehaviour
                             // Only the first bar of the matching type is animated.
                             if (repr.ResourceType == rep.ResourceType)
                             {
-                                StartCoroutine(A_SetupBarByType(repr));
+                                StartCoroutine(AnimateBarByType(repr));
                                 break;
                             }
                         }
@@ -259,7 +259,7 @@ public class HangarGeneratorHandler : MonoBehaviour
     }
 
     //A wrapper to animate the amounh being increased by mining
-    private IEnumerator A_SetupBarByType(ResourceRepresentation Representation)
+    private IEnumerator AnimateBarByType(ResourceRepresentation Representation)
     {
         //shield the bars from updating
         _AnimatedBars++;
