@@ -132,8 +132,7 @@ public class BaseJob : MonoBehaviour {
     /// </summary>
     public string SaveJobToString() {
         using (StringWriter stringWriter = new StringWriter()) {
-            XmlWriter xmlWriter = null;
-            xmlWriter = XmlWriter.Create(stringWriter);
+            XmlWriter xmlWriter = XmlWriter.Create(stringWriter);
             xmlWriter.WriteStartElement("JobData");
             xmlWriter.WriteAttributeString("BestStars", _CurrentCompletion.BestStars.ToString());
 
@@ -149,8 +148,7 @@ public class BaseJob : MonoBehaviour {
     }
 
     public void LoadJobFromString(string JobString) {
-        XmlReader xmlReader = null;
-        xmlReader = XmlReader.Create(new StringReader(JobString));
+        XmlReader xmlReader = XmlReader.Create(new StringReader(JobString));
         // A later JobData overwrites an earlier one. A missing or bad attribute sets BestStars to
         // 0.
         while (xmlReader.ReadToFollowing("JobData")) {

@@ -40,7 +40,7 @@ public class DEBUG_Destructor : MonoBehaviour
 		while(fadeProgress)
 		{
 			renderer.material.color = Color.Lerp(flashColor,originalColor,progress);
-			progress += (float)1/(float)Stages;
+			progress += 1f/Stages;
 			if (progress >= 1.0f)
 			{
 				fadeProgress = false;

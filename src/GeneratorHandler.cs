@@ -61,7 +61,7 @@ public static class GeneratorHandler
         {
             // Matches by substring of the lowercased type name. An id containing two type names
             // would count for both types.
-            if (!ids[i].ToString().Contains(ResourceType.ToString().ToLower()))
+            if (!ids[i].Contains(ResourceType.ToString().ToLower()))
             {
                 continue;
             }

@@ -221,9 +221,9 @@ public class HangarGeneratorHandler : MonoBehaviour
         double amount = GeneratorHandler.GetCurrentAmount(Representation.ResourceType);
         int maxCapacity = GeneratorHandler.GetMaxCapacity(Representation.ResourceType);
 
-        // Going through ToString and float.Parse turns the double into a float. The -1 from an
-        // unknown generator gives a negative value, which Clamp01 later turns into 0.
-        float scaleAmount = float.Parse((amount / maxCapacity).ToString());
+        // The -1 from an unknown generator gives a negative value, which Clamp01 later turns
+        // into 0.
+        float scaleAmount = (float)(amount / maxCapacity);
 
         // A capacity of 0 (level 0) divides to NaN or infinity, so the bar shows empty.
         if (float.IsNaN(scaleAmount) || float.IsInfinity(scaleAmount))
@@ -269,7 +269,7 @@ public class HangarGeneratorHandler : MonoBehaviour
         double amount = GeneratorHandler.GetCurrentAmount(Representation.ResourceType);
         int maxCapacity = GeneratorHandler.GetMaxCapacity(Representation.ResourceType);
 
-        float scaleAmount = float.Parse((amount / maxCapacity).ToString());
+        float scaleAmount = (float)(amount / maxCapacity);
 
         //just in case
         if (float.IsNaN(scaleAmount) || float.IsInfinity(scaleAmount))

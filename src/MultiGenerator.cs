@@ -36,9 +36,9 @@ public class MultiGenerator : Generator {
     }
 
     public void FindHelperChildren() {
-        foreach (var child in transform) {
-            if (((Transform)child).gameObject.GetComponent<GeneratorHelper>() != null) {
-                Helpers.Add((Transform)child);
+        foreach (Transform child in transform) {
+            if (child.gameObject.GetComponent<GeneratorHelper>() != null) {
+                Helpers.Add(child);
             }
         }
     }
@@ -54,7 +54,7 @@ public class MultiGenerator : Generator {
     public override void PositionGeneratedElement(GameObject newElement, int index) {
         var originTransform = GetOriginTransform(index);
         newElement.transform.position = originTransform.position;
-        newElement.transform.rotation *= originTransform.transform.rotation;
+        newElement.transform.rotation *= originTransform.rotation;
         if (RandomRotation) {
             newElement.transform.rotation *= Quaternion.Euler(Random.Range(0, 360) * RandomRotationAngleStep.x,
                                                               Random.Range(0, 360) * RandomRotationAngleStep.y,
@@ -65,7 +65,7 @@ public class MultiGenerator : Generator {
 
     public Transform GetOriginTransform(int elementIndex) {
         if (elementIndex < Helpers.Count && Helpers[elementIndex] != null) {
-            return Helpers[elementIndex].transform;
+            return Helpers[elementIndex];
         }
         return transform;
     }

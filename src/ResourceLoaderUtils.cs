@@ -277,15 +277,11 @@ public static class ResourceLoaderUtils
     //Gets the currently loaded resources as a percentage
     private static float GetCurrentPercentage()
     {
-        float percentage = 0;
-
         // Only the first type's fill is measured, and it stands in for all types.
         int resources = _OwnerAccount.GetResource(ResourceTypes.BLUE);
         float fill = _OwnerAccount.BaseResourceCapacity + _OwnerAccount.ResourceCapacityPerUpgrade * _ResourceUpgrades[0];
 
-        percentage = resources / fill;
-
-        return percentage;
+        return resources / fill;
     }
     #endregion
 }
