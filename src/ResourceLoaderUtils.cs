@@ -77,6 +77,8 @@ public static class ResourceLoaderUtils
             }
         }
 
+        int fillCost = GetCostForPercentage(currentPercentage);
+
         //start from a hundred percent and decrease until the player has enough resources for one of the options.
         for (int i = 100; i > Mathf.RoundToInt(currentPercentage * 100); i--)
         {
@@ -87,7 +89,7 @@ public static class ResourceLoaderUtils
             //activate a confirmation popup telling the player exactly how much
             //it will cost to fill up to that percentage.
 
-            if (cost - GetCostForPercentage(currentPercentage) <= resources)
+            if (cost - fillCost <= resources)
             {
                 popupObj = Object.Instantiate(ConfirmationPopupPrefab) as GameObject;
                 popupObj.name = "resourceFillPopup";
@@ -100,7 +102,6 @@ public static class ResourceLoaderUtils
                     _CostForFill = cost;
                     _LoadToPercentage = i;
 
-                    int fillCost = GetCostForPercentage(_CurrentPercentage);
                     gui.InitializePopup(156,
                          new LocalizationVariablePair[]{
                          new LocalizationVariablePair("percentage", i.ToString()),
@@ -146,15 +147,16 @@ public static class ResourceLoaderUtils
             return 0;
         }
 
+        int fillCost = GetCostForPercentage(currentPercentage);
+
         // Mirrors the search in CalculateResourceLoad, so the price returned matches the popup's
         // price.
         for (int i = 100; i > Mathf.RoundToInt(currentPercentage * 100); i--)
         {
             int cost = GetCostForPercentage(i / 100f);
 
-            if (cost - GetCostForPercentage(currentPercentage) <= resources)
+            if (cost - fillCost <= resources)
             {
-                int fillCost = GetCostForPercentage(currentPercentage);
                 return (cost - fillCost);
             }
         }
